@@ -1981,7 +1981,7 @@ public class GameManager : MonoBehaviour {
         A_WindAudio.maxDistance = GameFogSizePerGround[SelectedTypeIndex] - offset;
         ss_WaterSounds.maxDistance = GameFogSizePerGround[SelectedTypeIndex] - offset;
 
-        ChangeEditorType(1);
+        ChangeEditorType((int)EditorType.Objects);
        
         MENU_RefreshUI("InGame");
     }

@@ -159,7 +159,8 @@ namespace UnityEngine
             catch (TargetInvocationException e) { Report(e.InnerException, target.GetType().Name + "." + message); }
         }
 
-        static void Report(Exception e, string where)
+        /// <summary>Logs an exception as Unity's console would and keeps it in Exceptions; the game goes on.</summary>
+        public static void Report(Exception e, string where)
         {
             Exceptions.Add(e);
             Debug.LogError(e.GetType().Name + " in " + where + ": " + e.Message + "\n" + e.StackTrace);
@@ -200,6 +201,9 @@ namespace UnityEngine
         }
 
         // ---------- objects ----------
+        /// <summary>The root objects of the loaded scene, active or not, in creation order.</summary>
+        public static GameObject[] Roots() { return sceneObjects.Where(g => !g.destroyed && g.transform.parent == null).ToArray(); }
+
         internal static IEnumerable<GameObject> SceneObjects() { return sceneObjects.Where(g => !g.destroyed).ToList(); }
 
         internal static IEnumerable<Object> FindInScene(Type type)

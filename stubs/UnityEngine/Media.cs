@@ -70,6 +70,7 @@ namespace UnityEngine
 
         public Vector3[] vertices { get { return (Vector3[])verts.Clone(); } set { verts = (Vector3[])value.Clone(); } }
         public int vertexCount { get { return verts.Length; } }
+        internal Vector3[] RawVertices { get { return verts; } }
         public void RecalculateBounds()
         {
             if (verts.Length == 0) { bounds = new Bounds(); return; }
