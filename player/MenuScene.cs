@@ -264,14 +264,20 @@ namespace Player
                 Label(help.transform, n);
             Button(help.transform, "Close", "Back3", () => help.SetActive(false));
             Switch(game.Menu.transform, "Help", "MHelp", help);
-            gm.Subtitles = Label(canvas.transform, "SubtitleLine");
+            Overlay(canvas.transform, out gm.Subtitles, out gm.Fadeimage, out gm.DebugObj);
             lang.Subtitles_GM = gm.Subtitles;
-            gm.Fadeimage = UI("Fade", canvas.transform).AddComponent<Image>();
-            gm.Fadeimage.gameObject.AddComponent<Animation>();
-            gm.DebugObj = Label(canvas.transform, "Alert");
-            gm.DebugObj.gameObject.AddComponent<Animation>();
             Workshop(canvas.transform);
             return canvas.transform;
+        }
+
+        // Subtitles, the fade and the alert text over a canvas; the fade and the alert play an Animation.
+        static void Overlay(Transform canvas, out Text subtitles, out Image fade, out Text alert)
+        {
+            subtitles = Label(canvas, "SubtitleLine");
+            fade = UI("Fade", canvas).AddComponent<Image>();
+            fade.gameObject.AddComponent<Animation>();
+            alert = Label(canvas, "Alert");
+            alert.gameObject.AddComponent<Animation>();
         }
 
         class Menu
@@ -471,20 +477,20 @@ namespace Player
             ui.WorkShop_UploadRootPanel = upload;
             ui.WorkShop_UploadRootPanel_Script = upload;
             Button(root.transform, "Close", null, () => root.SetActive(false));
-            var item = UI("WorkshopItem", null);
+            ui.WorkShop_Item = ListItem("WorkshopItem", false);
+            sls.WorldUIItem = ListItem("WorldSlot", true);
+        }
+
+        // A world's entry in a list: its name, a Load button showing the thumbnail and, for slots, a Delete button.
+        static GameObject ListItem(string name, bool delete)
+        {
+            var item = UI(name, null);
             Label(item.transform, "Name");
             var load = UI("Load", item.transform);
             load.AddComponent<Image>();
             load.AddComponent<Button>();
-            ui.WorkShop_Item = Host.MakePrefab(item);
-
-            var slot = UI("WorldSlot", null);
-            Label(slot.transform, "Name");
-            load = UI("Load", slot.transform);
-            load.AddComponent<Image>();
-            load.AddComponent<Button>();
-            UI("Delete", slot.transform).AddComponent<Button>();
-            sls.WorldUIItem = Host.MakePrefab(slot);
+            if (delete) UI("Delete", item.transform).AddComponent<Button>();
+            return Host.MakePrefab(item);
         }
 
         // ---------------- VR UI ----------------
@@ -517,12 +523,8 @@ namespace Player
             var head = UI("VRHead", null);
             head.AddComponent<Canvas>();
             ui.UI_VR_HEAD = head;
-            gm.SubtitlesVR = Label(head.transform, "SubtitleLine");
+            Overlay(head.transform, out gm.SubtitlesVR, out gm.FadeimageVR, out gm.DebugObjVR);
             lang.Subtitles_GM_VR = gm.SubtitlesVR;
-            gm.FadeimageVR = UI("Fade", head.transform).AddComponent<Image>();
-            gm.FadeimageVR.gameObject.AddComponent<Animation>();
-            gm.DebugObjVR = Label(head.transform, "Alert");
-            gm.DebugObjVR.gameObject.AddComponent<Animation>();
 
             var keyboard = UI("VRKeyboard", null, false);
             keyboard.AddComponent<Animation>();
