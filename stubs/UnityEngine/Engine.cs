@@ -111,6 +111,7 @@ namespace UnityEngine
     public enum CursorLockMode { None, Locked, Confined }
     public static class Cursor
     {
+        static Cursor() { Host.ResetHooks += () => visible = true; }
         public static bool visible { get; set; } = true;
         public static CursorLockMode lockState { get; set; }
     }
@@ -119,6 +120,7 @@ namespace UnityEngine
     public static class QualitySettings
     {
         static int level = 3;
+        static QualitySettings() { Host.ResetHooks += () => { level = 3; shadows = ShadowQuality.All; antiAliasing = 2; vSyncCount = 1; pixelLightCount = 4; }; }
         public static int GetQualityLevel() { return level; }
         public static void SetQualityLevel(int index) { level = index; }
         public static void SetQualityLevel(int index, bool applyExpensiveChanges) { level = index; }
@@ -169,6 +171,7 @@ namespace UnityEngine.XR
 {
     public static class XRSettings
     {
+        static XRSettings() { Host.ResetHooks += () => enabled = false; }
         public static bool enabled { get; set; }
     }
 }

@@ -280,6 +280,7 @@ namespace UnityEngine
 
     public static class AudioListener
     {
+        static AudioListener() { Host.ResetHooks += () => volume = 1f; }
         public static float volume { get; set; } = 1f;
     }
 
