@@ -164,6 +164,8 @@ namespace Player
         {
             var meteor = Obj(name, null, typeof(MeshFilter), typeof(MeshRenderer), typeof(TrailRenderer), typeof(AudioSource));
             Model("Impact", meteor.transform, Vector3.one, 2, false).SetActive(false);
+            // The rock: once the impact is detached it is the first child, which the hit hides.
+            Model("Rock", meteor.transform, Vector3.one, 2, false);
             meteor.AddComponent<MeteorLogic>().imBigOne = big;
             if (big) meteor.transform.localScale = Vector3.one * 3;
             return Host.MakePrefab(meteor);
@@ -426,11 +428,11 @@ namespace Player
             Label(w, "CloudsIntensity" + vr);
             Slider(w, "CloudsIntens", 0, 1, 0.3f, gm.WEATHER_ChangeClouds_MultipleSlider);
             Label(w, "CloudsDensity" + vr);
-            Slider(w, "CloudsDensity", 0, 5, 1.5f, gm.WEATHER_ChangeClouds_MultipleSlider);
+            Slider(w, "CloudsDensitySlider", 0, 5, 1.5f, gm.WEATHER_ChangeClouds_MultipleSlider);
             Label(w, "CloudsSpeed" + vr);
-            Slider(w, "CloudsSpeed", 0, 10, 1, gm.WEATHER_ChangeClouds_MultipleSlider);
+            Slider(w, "CloudsSpeedSlider", 0, 10, 1, gm.WEATHER_ChangeClouds_MultipleSlider);
             Label(w, "CloudsHeight" + vr);
-            Slider(w, "CloudsHeight", 0, 1, 0.5f, gm.WEATHER_ChangeClouds_MultipleSlider);
+            Slider(w, "CloudsHeightSlider", 0, 1, 0.5f, gm.WEATHER_ChangeClouds_MultipleSlider);
             Label(w, "CloudsColor" + vr);
             Picker(w, "CloudsColorPicker", Color.white, gm.WEATHER_ChangeCloudsColor);
             var storms = UI("Storms", w).transform;

@@ -530,7 +530,7 @@ public class GameManager : MonoBehaviour {
         Config.CloudsColor = Effects_Manager.ss_EFFECT_GameVolumeFog._AmbientColor;
         Config.FluidEnabled = ss_WaterFluids_Enabled;
         Config.FluidSpeed = ss_WaterFluids.transform.parent.GetComponent<ParticleSystem>().main.startSpeedMultiplier;
-        Config.FluidSize = ss_WaterFluids.transform.parent.GetComponent<ParticleSystem>().main.startSizeMultiplier;
+        Config.FluidSize = ss_WaterFluids.m_pointScale;
         Color ClrX;
         if (!VR_Mode) {
              ClrX = ss_Camera_TargetCameraMain.GetComponent<SSFPro_ComposeFluid>().m_color;
@@ -1026,20 +1026,20 @@ public class GameManager : MonoBehaviour {
                     if (device.GetPress(Valve.VR.EVRButtonId.k_EButton_Axis0)) {
                         // Radius
                         if (touchpad.x < -.3f) {
-                            UI_Manager.UI_Radius.value -= 30 * Time.deltaTime;
+                            UI_Manager.UI_Radius_VR.value -= 30 * Time.deltaTime;
                             GAME_GUIEffect("Radius");
                         }
                         else if (touchpad.x > .3f) {
-                            UI_Manager.UI_Radius.value += 30 * Time.deltaTime;
+                            UI_Manager.UI_Radius_VR.value += 30 * Time.deltaTime;
                             GAME_GUIEffect("Radius");
                         }
                         // Strength
                         if (touchpad.y < -.3f) {
-                            UI_Manager.UI_Strength.value -= 7 * Time.deltaTime;
+                            UI_Manager.UI_Strength_VR.value -= 7 * Time.deltaTime;
                             GAME_GUIEffect("Strength");
                         }
                         else if (touchpad.y > .3f) {
-                            UI_Manager.UI_Strength.value += 7 * Time.deltaTime;
+                            UI_Manager.UI_Strength_VR.value += 7 * Time.deltaTime;
                             GAME_GUIEffect("Strength");
                         }
                     }
@@ -1049,20 +1049,20 @@ public class GameManager : MonoBehaviour {
                     {
                         // Radius
                         if (device.x < -.7f) {
-                            UI_Manager.UI_Radius.value -= 30 * Time.deltaTime;
+                            UI_Manager.UI_Radius_VR.value -= 30 * Time.deltaTime;
                             GAME_GUIEffect("Radius");
                         }
                         else if (device.x > .7f) {
-                            UI_Manager.UI_Radius.value += 30 * Time.deltaTime;
+                            UI_Manager.UI_Radius_VR.value += 30 * Time.deltaTime;
                             GAME_GUIEffect("Radius");
                         }
                         // Strength
                         if (device.y < -.7f) {
-                            UI_Manager.UI_Strength.value -= 7 * Time.deltaTime;
+                            UI_Manager.UI_Strength_VR.value -= 7 * Time.deltaTime;
                             GAME_GUIEffect("Strength");
                         }
                         else if (device.y > .7f) {
-                            UI_Manager.UI_Strength.value += 7 * Time.deltaTime;
+                            UI_Manager.UI_Strength_VR.value += 7 * Time.deltaTime;
                             GAME_GUIEffect("Strength");
                         }
                     }
@@ -1111,11 +1111,11 @@ public class GameManager : MonoBehaviour {
                         if (device.GetPress(Valve.VR.EVRButtonId.k_EButton_Axis0)) {
                             // Resize
                             if (touchpad.y < -.6f) {
-                                UI_Manager.UI_ObjResize.value -= 5 * Time.deltaTime;
+                                UI_Manager.UI_ObjResize_VR.value -= 5 * Time.deltaTime;
                                 GAME_GUIEffect("Resize");
                             }
                             else if (touchpad.y > .6f) {
-                                UI_Manager.UI_ObjResize.value += 5 * Time.deltaTime;
+                                UI_Manager.UI_ObjResize_VR.value += 5 * Time.deltaTime;
                                 GAME_GUIEffect("Resize");
                             }
                             // Rotation
@@ -1134,11 +1134,11 @@ public class GameManager : MonoBehaviour {
                         Vector2 touchpad = device;
                         // Resize
                         if (touchpad.y < -.8f) {
-                            UI_Manager.UI_ObjResize.value -= 5 * Time.deltaTime;
+                            UI_Manager.UI_ObjResize_VR.value -= 5 * Time.deltaTime;
                             GAME_GUIEffect("Resize");
                         }
                         else if (touchpad.y > .8f) {
-                            UI_Manager.UI_ObjResize.value += 5 * Time.deltaTime;
+                            UI_Manager.UI_ObjResize_VR.value += 5 * Time.deltaTime;
                             GAME_GUIEffect("Resize");
                         }
                         // Rotation
