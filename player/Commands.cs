@@ -22,6 +22,7 @@ namespace Player
         public const string Help =
             "wait SECONDS | press KEY | hold KEY | release KEY | mouse X Y | scroll AMOUNT | click PATH | set PATH VALUE |\n" +
             "color PATH R G B [A] | vr left|right trigger|grip|menu|pad press|hold|release | vr left|right stick X Y |\n" +
+            "vr left|right aim X Y Z | " +
             "show | show PATH | quit        (KEY: Unity key names such as a, space, left ctrl, escape, mouse 0)";
 
         /// <summary>Runs one command line; false when the start should end.</summary>
@@ -164,6 +165,13 @@ namespace Player
         {
             var w = arg.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             bool left = w[0] == "left";
+            if (w[1] == "aim")
+            {
+                // Tracking: the controller of the rig in use turns to point at a world point.
+                var rig = Find((Game.Oculus ? "OculusRig/" : "ViveRig/") + (left ? "LeftController" : "RightController"));
+                rig.transform.LookAt(new Vector3(float.Parse(w[2], Inv), float.Parse(w[3], Inv), float.Parse(w[4], Inv)));
+                return true;
+            }
             if (w[1] == "stick")
             {
                 var v = new Vector2(float.Parse(w[2], Inv), float.Parse(w[3], Inv));

@@ -91,7 +91,6 @@ namespace Player
             gm.Grounds_SPACIAL = new[] { GroundPrefab("Spatial_50x50", 15, true), GroundPrefab("Spatial_100x100", 30, true), GroundPrefab("Spatial_150x150", 45, true) };
             gm.ss_WaterObjects = new[] { Water("Stream"), Water("Lake"), Water("Sea") };
             gm.ss_WaterSounds = Audio("WaterSound", null, 30);
-            gm.ss_WaterSounds.loop = true;
 
             // The fluid emitter is parked far away until fluids are first switched on.
             var fluid = Obj("FluidEmitter", null, new Vector3(1000, 10, 0), typeof(ParticleSystem), typeof(ParticleSystemRenderer), typeof(AudioSource));
@@ -771,6 +770,9 @@ namespace Player
             gm.A_WindAudio = Audio("Wind", audio, 30);
             gm.A_MovementSound = Audio("Movement", audio, 5);
             gm.A_MovementSound.volume = 0;
+            // Ambience loops from the start; the rain is heard only while it rains.
+            foreach (var loop in new[] { gm.ss_WaterSounds, gm.A_RainingAudio, gm.A_WindAudio, gm.A_MovementSound }) { loop.loop = true; loop.Play(); }
+            gm.A_RainingAudio.enabled = false;
             gm.A_ButtonSounds = Enumerable.Range(0, 10).Select(i => Audio("ButtonSound" + i, audio, 0.3f)).ToArray();
             gm.A_MusicClipPlaylist = new[] { Clip("Theme1", 120), Clip("Theme2", 150), Clip("Theme3", 90) };
             var music = Audio("Music", audio);
