@@ -29,42 +29,11 @@ namespace UnityEngine
             return point.x >= mn.x && point.x <= mx.x && point.y >= mn.y && point.y <= mx.y && point.z >= mn.z && point.z <= mx.z;
         }
 
-        public bool Intersects(Bounds bounds)
-        {
-            Vector3 mn = min, mx = max, bmn = bounds.min, bmx = bounds.max;
-            return mn.x <= bmx.x && mx.x >= bmn.x && mn.y <= bmx.y && mx.y >= bmn.y && mn.z <= bmx.z && mx.z >= bmn.z;
-        }
-
         public void Encapsulate(Vector3 point) { SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point)); }
         public void Encapsulate(Bounds bounds)
         {
             Encapsulate(bounds.center - bounds.extents);
             Encapsulate(bounds.center + bounds.extents);
-        }
-
-        public void Expand(float amount)
-        {
-            amount *= .5f;
-            m_Extents += new Vector3(amount, amount, amount);
-        }
-
-        public float SqrDistance(Vector3 point)
-        {
-            Vector3 mn = min, mx = max;
-            float d = 0f;
-            for (int i = 0; i < 3; i++)
-            {
-                float p = point[i];
-                if (p < mn[i]) d += (mn[i] - p) * (mn[i] - p);
-                else if (p > mx[i]) d += (p - mx[i]) * (p - mx[i]);
-            }
-            return d;
-        }
-
-        public Vector3 ClosestPoint(Vector3 point)
-        {
-            Vector3 mn = min, mx = max;
-            return new Vector3(Mathf.Clamp(point.x, mn.x, mx.x), Mathf.Clamp(point.y, mn.y, mx.y), Mathf.Clamp(point.z, mn.z, mx.z));
         }
 
         public bool IntersectRay(Ray ray) { float d; return IntersectRay(ray, out d); }

@@ -13,10 +13,8 @@ namespace UnityEngine
     {
         public static float deltaTime { get { return Host.FrameTime; } }
         public static float fixedDeltaTime { get { return Host.FrameTime; } set { } }
-        public static float unscaledDeltaTime { get { return Host.FrameTime; } }
         public static float time { get { return (float)Host.time; } }
         public static int frameCount { get { return Host.frameCount; } }
-        public static float timeScale { get; set; } = 1;
     }
 
     public static class Debug
@@ -32,15 +30,11 @@ namespace UnityEngine
         public static void LogError(object message) { Write("Error: ", message); }
     }
 
-    public enum RuntimePlatform { LinuxPlayer = 13 }
-
     public static class Application
     {
         internal static string dataPathValue = Path.Combine(Directory.GetCurrentDirectory(), "GameData");
         public static string dataPath { get { return dataPathValue; } }
-        public static string persistentDataPath { get { return dataPathValue; } }
         public static bool isPlaying { get { return true; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
         public static void Quit() { Host.QuitRequested = true; Debug.Log("Application.Quit"); }
         public static void OpenURL(string url) { Host.OpenedUrls.Add(url); Debug.Log("OpenURL: " + url + " (no browser here)"); }
         [Obsolete("Use SceneManager.LoadScene")]
@@ -94,9 +88,7 @@ namespace UnityEngine
         public static void SetString(string key, string value) { Values[key] = value; Save(); }
         public static void SetInt(string key, int value) { SetString(key, value.ToString(CultureInfo.InvariantCulture)); }
         public static void SetFloat(string key, float value) { SetString(key, value.ToString(CultureInfo.InvariantCulture)); }
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
         public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
     }
 
     public static class Screen
@@ -108,12 +100,10 @@ namespace UnityEngine
         static Screen() { Host.ResetHooks += () => { width = 1920; height = 1080; fullScreen = true; }; }
     }
 
-    public enum CursorLockMode { None, Locked, Confined }
     public static class Cursor
     {
         static Cursor() { Host.ResetHooks += () => visible = true; }
         public static bool visible { get; set; } = true;
-        public static CursorLockMode lockState { get; set; }
     }
 
     public enum ShadowQuality { Disable, HardOnly, All }
@@ -152,18 +142,10 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        internal int index;
-        public int buildIndex { get { return index; } }
-        public string name { get { return Host.SceneName(index); } }
-    }
-
     public static class SceneManager
     {
         public static void LoadScene(int sceneBuildIndex) { Host.RequestLoad(sceneBuildIndex); }
         public static void LoadScene(string sceneName) { Host.RequestLoad(sceneName); }
-        public static Scene GetActiveScene() { return new Scene { index = Host.activeScene }; }
     }
 }
 

@@ -41,7 +41,6 @@ namespace UnityEngine
         {
             get { return activeSelfFlag && !destroyed && (t.parent == null || t.parent.gameObject.activeInHierarchy); }
         }
-        public bool isStatic { get; set; }
         public bool CompareTag(string tagName) { return tag == tagName; }
 
         public void SetActive(bool value)
@@ -123,8 +122,5 @@ namespace UnityEngine
         {
             return Host.SceneObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
         }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-        public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
     }
-
 }

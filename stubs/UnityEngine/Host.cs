@@ -95,7 +95,6 @@ namespace UnityEngine
             foreach (var s in scenes) if (s.Value.Key == name) { requestedScene = s.Key; return; }
             Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings");
         }
-        internal static string SceneName(int index) { return scenes.TryGetValue(index, out var s) ? s.Key : ""; }
 
         static void LoadNow(int index)
         {

@@ -66,9 +66,7 @@ namespace UnityEngine
         public static bool GetKeyUp(KeyCode key) { return up.Contains(KeyName(key)); }
         public static bool GetMouseButton(int button) { return held.Contains("mouse " + button); }
         public static bool GetMouseButtonDown(int button) { return down.Contains("mouse " + button); }
-        public static bool GetMouseButtonUp(int button) { return up.Contains("mouse " + button); }
         public static bool anyKey { get { return held.Count > 0; } }
-        public static bool anyKeyDown { get { return down.Count > 0; } }
         public static string inputString { get { return typed; } }
         public static Vector3 mousePosition { get { return mouse; } }
 

@@ -29,29 +29,11 @@ namespace UnityEngine
             s_Names[layer] = name ?? "";
         }
 
-        public static string LayerToName(int layer)
-        {
-            if (layer < 0 || layer > 31) return "";
-            return s_Names[layer];
-        }
-
         public static int NameToLayer(string layerName)
         {
             if (string.IsNullOrEmpty(layerName)) return -1;
             for (int i = 0; i < 32; i++) if (s_Names[i] == layerName) return i;
             return -1;
-        }
-
-        public static int GetMask(params string[] layerNames)
-        {
-            if (layerNames == null) throw new ArgumentNullException("layerNames");
-            int mask = 0;
-            foreach (string name in layerNames)
-            {
-                int layer = NameToLayer(name);
-                if (layer != -1) mask |= 1 << layer;
-            }
-            return mask;
         }
     }
 }

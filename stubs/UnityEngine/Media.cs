@@ -55,7 +55,6 @@ namespace UnityEngine
     {
         Vector3[] points = new Vector3[2];
         public float widthMultiplier = 1f;
-        public int positionCount { get { return points.Length; } set { Array.Resize(ref points, value); } }
         public void SetPosition(int index, Vector3 position) { points[index] = position; }
         public Vector3 GetPosition(int index) { return points[index]; }
     }
@@ -267,7 +266,6 @@ namespace UnityEngine
         public float volume = 1f;
         public float maxDistance = 500f;
         public bool loop;
-        public UnityEngine.Audio.AudioMixerGroup outputAudioMixerGroup;
         [NonSerialized] double startedAt = -1;
 
         public void Play() { startedAt = clip != null ? Host.time : -1; }
@@ -293,7 +291,6 @@ namespace UnityEngine
 
         public bool isPlaying { get { return playing; } }
         public bool isEmitting { get { return emitting; } }
-        public bool isStopped { get { return !playing; } }
         public void Play() { foreach (var ps in GetComponentsInChildren<ParticleSystem>()) { ps.playing = true; ps.emitting = true; } }
         public void Stop() { foreach (var ps in GetComponentsInChildren<ParticleSystem>(true)) { ps.playing = false; ps.emitting = false; } }
 

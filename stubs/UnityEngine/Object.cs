@@ -15,7 +15,6 @@ namespace UnityEngine
         internal bool destroyed;
 
         public virtual string name { get { return objName; } set { objName = value; } }
-        public HideFlags hideFlags { get; set; }
         public int GetInstanceID() { return instanceId; }
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
         public override bool Equals(object other) { return ReferenceEquals(this, other) || (other == null && destroyed); }
@@ -38,7 +37,6 @@ namespace UnityEngine
             Host.ScheduleDestroy(obj, t);
         }
         public static void DestroyImmediate(Object obj) { if (obj) Host.DestroyNow(obj); }
-        public static void DontDestroyOnLoad(Object target) { }
 
         // ---- Find ----
         public static Object FindObjectOfType(Type type)
@@ -218,7 +216,4 @@ namespace UnityEngine
             }
         }
     }
-
-    [Flags]
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
 }

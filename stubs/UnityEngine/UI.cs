@@ -51,7 +51,6 @@ namespace UnityEngine.UI
     public class Graphic : UIBehaviour
     {
         public Color color = Color.white;
-        public bool raycastTarget = true;
         /// <summary>-1 while the graphic is not drawn: inactive, disabled, or under no enabled Canvas.</summary>
         public int depth
         {
@@ -69,7 +68,6 @@ namespace UnityEngine.UI
     {
         [SerializeField] string m_Text = "";
         public Font font;
-        public int fontSize = 14;
         public virtual string text { get { return m_Text; } set { m_Text = value ?? ""; } }
     }
     public class Image : MaskableGraphic { public Sprite sprite; }
