@@ -20,8 +20,6 @@ namespace Player
             Host.Reset();
             VR = vr; Oculus = oculus;
             Host.SetDataPath(dataDir);
-            LayerMask.SetLayerName(GroundLayer, "Ground");
-            LayerMask.SetLayerName(ObjectsLayer, "Objects");
             Host.RegisterScene(0, "Logo", Scenes.Logo);
             Host.RegisterScene(1, "Menu", () => new MenuScene().Build());
             Host.RegisterScene(2, "Credits", Scenes.Credits);
