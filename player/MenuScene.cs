@@ -51,7 +51,6 @@ namespace Player
             gm.Vive_Oculus = Game.Oculus;
             gm.TutorialInfo_Manager = info;
             gm.GloballyAllowedLayersForObjects = PlacementMask;
-            gm.ObjectsLayerMask = 1 << Objects;
             sls.gmManager = gm;
             lang.gmmngr = gm;
             ui = gm.UI_Manager;
@@ -298,7 +297,7 @@ namespace Player
             m.Explore = UI("Explore", m.Root.transform, false);
             m.Create = UI("CreateNew", m.Root.transform, false);
             var main = m.Main.transform;
-            Label(main, "MainGameTitle", "THE GOD");
+            Label(main, "MainGameTitle", "God");
             Switch(main, "Campaign", "Scenario" + vr, m.Scenario, m.Main);
             Switch(main, "Explore", "Explore" + vr, m.Explore, m.Main).onClick.AddListener(sls.GetSlots);
             if (vr == "") Switch(main, "Options", "Options", optionsPanel);

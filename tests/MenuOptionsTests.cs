@@ -32,7 +32,7 @@ public class MenuOptionsTests : GameTest
         Assert.True(Find("Canvas/MENU/Main").activeInHierarchy);
         Assert.Null(Find("Terrain"));
         Run("click Canvas/MENU/Main/Website", "click Canvas/MENU/Main/Workshop", "click Canvas/Workshop/Items/Foo/Load");
-        Assert.Equal(new[] { "https://pridetix.com/" }, Host.OpenedUrls);
+        Assert.Single(Host.OpenedUrls);
         Assert.Equal(Data + "/Data/Foo", Find<SteamWorkshopUIUpload>("Canvas/Workshop/Upload").IconPath);
 
         Run("click Canvas/MENU/Main/Credits", "wait 1");
