@@ -63,40 +63,15 @@ namespace UnityEngine
         {
             return (T)Clone(original, parent, false, Vector3.zero, Quaternion.identity);
         }
-        public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object
-        {
-            var clone = Clone(original, null, false, Vector3.zero, Quaternion.identity);
-            if (parent != null) RootOf(clone).SetParent(parent, instantiateInWorldSpace);
-            return (T)clone;
-        }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             return (T)Clone(original, null, true, position, rotation);
-        }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Clone(original, parent, true, position, rotation);
-        }
-
-        static Transform RootOf(Object o)
-        {
-            if (o is GameObject g) return g.transform;
-            if (o is Component c) return c.transform;
-            return null;
         }
 
         static Object Clone(Object original, Transform parent, bool placed, Vector3 position, Quaternion rotation)
         {
             if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject sourceGo = original as GameObject ?? (original as Component)?.gameObject;
-            if (sourceGo == null)
-            {
-                // Assets (materials, meshes, ...): a shallow member-wise copy.
-                var copy = (Object)Activator.CreateInstance(original.GetType(), true);
-                CopyFields(original, copy, new Dictionary<object, object>(), true);
-                copy.name = original.name + "(Clone)";
-                return copy;
-            }
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             var clone = CloneHierarchy(sourceGo, map);
             foreach (var pair in map.ToList())
