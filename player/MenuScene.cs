@@ -348,15 +348,15 @@ namespace Player
             var g = new GameUi { Root = UI("GAME", canvas, false) };
             g.Root.AddComponent<Animation>();
             var root = g.Root.transform;
-            var objects = UI("ObjectsPanel", root);
-            var terrain = UI("TerrainPanel", root, false);
+            var objects = UI("ObjectsPanel", root, false);
+            var terrain = UI("TerrainPanel", root);
             var weather = UI("WeatherPanel", root, false);
             var panels = new[] { objects, terrain, weather };
             var editors = UI("Editors", root).transform;
             Switch(editors, "Objects", "ObjectsEditor" + vr, objects, panels).onClick.AddListener(() => gm.ChangeEditorType(0));
             Switch(editors, "Terrain", "TerrainEditor" + vr, terrain, panels).onClick.AddListener(() => gm.ChangeEditorType(1));
             Switch(editors, "Weather", "WeatherEditor" + vr, weather, panels).onClick.AddListener(() => gm.ChangeEditorType(2));
-            Button(editors, "Watch", null, () => gm.ChangeEditorType(3));
+            Switch(editors, "Watch", null, terrain, panels).onClick.AddListener(() => gm.ChangeEditorType(3));
 
             // Objects editor: categories, catalogue, fluids and the inspector.
             var o = objects.transform;

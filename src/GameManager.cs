@@ -279,7 +279,7 @@ public class GameManager : MonoBehaviour {
     IEnumerator MusicPlayer() {
         // The playlist starts at a random clip and then plays in order, wrapping to the first clip
         // after the last.
-        var CurIndex = Random.Range(0, A_MusicClipPlaylist.Length - 1);
+        var CurIndex = Random.Range(0, A_MusicClipPlaylist.Length);
         while (true) {
             EssOptions.Options.Sounds.OPT_MusicSource[0].clip = A_MusicClipPlaylist[CurIndex];
             EssOptions.Options.Sounds.OPT_MusicSource[0].Play();
@@ -1088,9 +1088,9 @@ public class GameManager : MonoBehaviour {
             if (Selected_GameObject) {
                 if (!VR_Mode) {
 
-                    // The rule is inverted: plain scrolling resizes, and holding left ctrl turns
-                    // scrolling into rotation, 90 degrees per scroll unit.
-                    if (!ENVIRO_GetControl("ObjectResize", ss_ControlMode_internal.Hold)) {
+                    // Holding the ObjectResize key (left ctrl) turns scrolling into resizing; plain
+                    // scrolling rotates, 90 degrees per scroll unit.
+                    if (ENVIRO_GetControl("ObjectResize", ss_ControlMode_internal.Hold)) {
                         UI_Manager.UI_ObjResize.value += Input.GetAxis("Mouse ScrollWheel") * 8;
                         if (Mathf.Abs(Input.GetAxis("Mouse ScrollWheel")) > 0) {
                             GAME_GUIEffect("Resize");
@@ -1546,6 +1546,7 @@ public class GameManager : MonoBehaviour {
     }
     public void REFRESH_ScenarioReqs() {
         StopAllCoroutines();
+        taskDone_JustDelay = false;
         foreach (Scenario_.Subs_ x in Scenario.Level) {
             x.a.Stop();
         }
@@ -1745,10 +1746,9 @@ public class GameManager : MonoBehaviour {
     IEnumerator TaskDone_Delay(float delay) {
         taskDone_JustDelay = true;
         // Completion is delayed so the player sees the result before the next level starts. The
-        // flag blocks recounting in the meantime.
+        // flag blocks recounting in the meantime; REFRESH_ScenarioReqs clears it.
         yield return new WaitForSeconds(delay);
         SCENARIO_TaskDone();
-        taskDone_JustDelay = false;
         yield return null;
     }
     bool humanAlreadySetMode;
@@ -1981,7 +1981,7 @@ public class GameManager : MonoBehaviour {
         A_WindAudio.maxDistance = GameFogSizePerGround[SelectedTypeIndex] - offset;
         ss_WaterSounds.maxDistance = GameFogSizePerGround[SelectedTypeIndex] - offset;
 
-        ChangeEditorType((int)EditorType.Objects);
+        ChangeEditorType(1);
        
         MENU_RefreshUI("InGame");
     }
@@ -2076,7 +2076,11 @@ public class GameManager : MonoBehaviour {
             }
         }
         if (i != 3 && ss_EditorType == EditorType.Default) {
-            UI_Manager.UI_CAT_Game.GetComponent<Animation>().Play("InGame_WatchModeDisable");
+            if (!VR_Mode) {
+                UI_Manager.UI_CAT_Game.GetComponent<Animation>().Play("InGame_WatchModeDisable");
+            } else {
+                UI_Manager.UI_CAT_Game_VR.GetComponent<Animation>().Play("InGame_WatchModeDisable");
+            }
         }
         ss_EditorType = (EditorType)i;
         if (CurrentlySelecting) {
@@ -2120,7 +2124,7 @@ public class GameManager : MonoBehaviour {
         string path = (Application.dataPath + "/Data/");
         var entries = System.IO.Directory.GetDirectories(path);
         foreach (string dir in entries) {
-            string dirname = System.IO.Path.GetFileNameWithoutExtension(dir);
+            string dirname = System.IO.Path.GetFileName(dir);
             // Campaign slots are kept off the workshop list.
             if (dirname.Contains("%")) {
                 continue;
@@ -2328,9 +2332,6 @@ public class GameManager : MonoBehaviour {
                     if (Selected_GameObject.name.Contains("Fluid")) {
                         return;
                     }
-                    if (!SCENARIO_CheckForHumanCount(Selected_GameObject.gameObject)) {
-                        return;
-                    }
 
                     // An object copied or released while not over ground is deleted instead of
                     // placed.
@@ -2343,6 +2344,9 @@ public class GameManager : MonoBehaviour {
                     // The copy becomes the selection and stays in the drag. The original keeps its
                     // place with its collider back on.
                     var Instantiation = Instantiate(Selected_GameObject.gameObject);
+                    if (!SCENARIO_CheckForHumanCount(Instantiation)) {
+                        return;
+                    }
                     Selected_GameObject.GG_EnableCollider();
                     Instantiation.name =  Selected_GameObject.name;
                     Selected_GameObject = null;
@@ -2464,13 +2468,11 @@ public class GameManager : MonoBehaviour {
                 break;
             }
         }
-        // Set before the human-count check, so a rejected spawn still leaves the editor in the
-        // creating and moving state.
-        creating = true;
-        moving = true;
         if (!SCENARIO_CheckForHumanCount(ChoosenOne)) {
             return;
         }
+        creating = true;
+        moving = true;
         Selected_GameObject = ChoosenOne.GetComponent<GenericObject>();
         Selected_GameObject.name = ChoosenOneName;
         Selected_GameObject.GG_Deselecting();

@@ -531,7 +531,7 @@ public class SaveLoadSystem : MonoBehaviour {
 
 		// DIRECTORIES
 		foreach (var loadablePath in Directory.GetDirectories(path)) {
-			string WorldName = Path.GetFileNameWithoutExtension (loadablePath);
+			string WorldName = Path.GetFileName (loadablePath);
 
 			if (WorldName.Contains ("%")) {
 				// User  (should not be Loaded or Set up in Levels

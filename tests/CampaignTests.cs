@@ -75,12 +75,23 @@ public class CampaignTests : GameTest
 
         var first = Place("Humans", "Man", new Vector3(-2, 0, 0));
         Assert.True(first.gg_HumanPhases[1].activeSelf && !first.gg_HumanPhases[0].activeSelf);
-        Place("Humans", "Woman", new Vector3(0, 0, 0));
-        Place("Humans", "Man", new Vector3(2, 0, 0));
-        Assert.Equal("Humans placed: 3/3", Task(3));
-        Place("Humans", "Woman", new Vector3(3, 0, 0));
+        var woman = Place("Humans", "Woman", new Vector3(0, 0, 4));
+        // Left shift while dragging copies: the first copy makes three, the second is refused and the drag goes on.
+        Run("press mouse 1");
+        MouseAt(woman.transform.position + Vector3.up * 0.3f);
+        Run("hold mouse 0", "wait 0.2");
+        MouseAt(new Vector3(-3, 0, 4));
+        Run("wait 1", "press left shift", "wait 0.1", "press left shift");
+        MouseAt(new Vector3(3, 0, 4));
+        Run("wait 1", "release mouse 0", "wait 0.1");
         Assert.Equal("No more humans are allowed on this level", Text("Canvas/Alert"));
+        Assert.Equal("Humans placed: 3/3", Task(3));
         Assert.Equal(3, Tagged("Human").Length);
+        Place("Humans", "Woman", new Vector3(3, 0, 0));
+        Place("Props", "Rock", new Vector3(-4, 0, 4));   // a refused human leaves the catalogue working
+        Assert.Equal(3, Tagged("Human").Length);
+        Assert.Equal(15, Object.FindObjectsOfType<GenericObject>().Count(g => g.gg_Name == "Rock"));
+        Run("click Canvas/GAME/Inspector/Delete", "wait 0.1");
 
         // Level 3's humans fight: they chase and delete the others, leaving a mess where a creature was.
         Run("wait 40");
@@ -95,7 +106,7 @@ public class CampaignTests : GameTest
         Place("Props", "Rock", new Vector3(0, 0, -2));
         Assert.Equal("Humans alive / target: 0/0", Task(4));
         Run("wait 10");
-        Assert.NotNull(Task(5));
+        Assert.Equal("Buildings raised by humans: 0/5", Task(5));   // a timed level's next one counts at once
         Assert.Empty(Host.Exceptions);
     }
 

@@ -12,15 +12,19 @@ public class EventTriggerTests : GameTest
 {
     public class Holder : MonoBehaviour { public int n = 7; public float f; public string s = "x"; }
 
-    // Placed as a scene holds it (the inspector leaves no list or section null); keyboard ones fire on K going down.
-    static E Trigger(Src src, Act act, Action<S> set = null, float x = 0)
+    // Placed as a scene holds it (the inspector leaves no list or section null, Awake sees the fields); keyboard ones fire
+    // on K going down, or on the options key named by "File=Key".
+    static E Trigger(Src src, Act act, Action<S> set = null, float x = 0, string key = null)
     {
         var go = new GameObject("Trigger", typeof(BoxCollider));
         go.transform.position = new Vector3(x, 3, -15);
+        go.SetActive(false);
         var t = go.AddComponent<E>();
         t.etEventSelection = src;
         t.etEventSelection_Mouse_Input = KeyCode.K;
-        t.etEventType_Keyboard = E.etEventType_KeyboardInternal.KeyPressed;
+        t.etEventSelection_Mouse_SpecialKeyInput = key != null;
+        t.etEventSelection_Mouse_CustomSpecialInput = key;
+        t.etEventType_Keyboard = E.etEventType_KeyboardInternal.KeyDown;
         t.etNextEventTriggers = new E[0];
         var e = t.etEventSector = new S { etEventActionCategory = act, etEvent_catDestroy_DestroyTargetObjects = new GameObject[0], etEvent_catActivation_ActivateTargetObjects = new GameObject[0],
             etEvent_catActivation_DeActivateTargetObjects = new GameObject[0], RigidbodyForEvent = new S.RigidbodyInternal(), etEvent_catUnityEvent_Event = new UnityEngine.Events.UnityEvent() };
@@ -28,6 +32,7 @@ public class EventTriggerTests : GameTest
         e.etEvent_catCOLOR_Type = S.etEvent_catCOLOR_TypeInternal.MeshRenderer;
         e.etEvent_catColor_ChangeToColor = Color.red;
         set?.Invoke(e);
+        go.SetActive(true);
         return t;
     }
     static T New<T>() where T : Component { return new GameObject("O", typeof(RectTransform)).AddComponent<T>(); }
@@ -36,20 +41,27 @@ public class EventTriggerTests : GameTest
     public void KeyPressRunsEachActionOnceThenDisablesTheTrigger()
     {
         StartMenu();
-        var h = New<Holder>(); var text = New<Text>(); var image = New<Image>(); var mesh = New<MeshRenderer>(); var body = New<Rigidbody>();
+        var h = New<Holder>(); var text = New<Text>(); var image = New<Image>(); var mesh = New<MeshRenderer>(); var body = New<Rigidbody>(); var anim = New<Animation>();
         GameObject gone = new GameObject("D"), off = new GameObject("Off"), on = new GameObject("On");
         on.SetActive(false);
+        var eased = new GameObject("Eased").transform;
+        eased.position = new Vector3(3, 2, 1);   // as far from the origin as its target
+        Trigger(Src.Keyboard, Act.Transform, e => { e.etEvent_catTransform_TargetTransform = eased; e.etEvent_catTransform_MoveToLocation = new Vector3(1, 2, 3);
+            e.etEvent_catTransform_EnableLinearInterpolation = true; e.etEvent_catTransform_LerpSpeed = 0.05f; }).etDisableEventTriggerAfterAction = false;
+        PlayerPrefs.SetString("GAME.KeyboardSettings", "Forward=k,");
         var tex = new Texture2D(4, 2);
         bool invoked = false;
         var triggers = new[]
         {
-            Trigger(Src.Keyboard, Act.Text, e => { e.etTEXT_UIText = text; e.etTEXT_SourceText = "Hello"; }),
+            Trigger(Src.Keyboard, Act.Text, e => { e.etTEXT_UIText = text; e.etTEXT_SourceText = "Hello"; }, 0, "GAME.KeyboardSettings=Forward"),
             Trigger(Src.Keyboard, Act.Image, e => { e.etIMAGE_SourceTexture = tex; e.etIMAGE_UIImage = image; }),
             Trigger(Src.Keyboard, Act.Color, e => e.etCOLOR_MRenderer = mesh),
             Trigger(Src.Keyboard, Act.Destroy, e => e.etEvent_catDestroy_DestroyTargetObjects = new[] { gone }),
             Trigger(Src.Keyboard, Act.Activation, e => { e.etEvent_catActivation_ActivateTargetObjects = new[] { on }; e.etEvent_catActivation_DeActivateTargetObjects = new[] { off }; }),
             Trigger(Src.Keyboard, Act.Transform, e => { e.etEvent_catTransform_TargetTransform = off.transform; e.etEvent_catTransform_MoveToLocation = new Vector3(1, 2, 3); }),
-            Trigger(Src.Keyboard, Act.Rigidbody, e => { e.RigidbodyForEvent.Target = body; e.RigidbodyForEvent.AddForceToDirection = Vector3.up; e.RigidbodyForEvent.Force = 100; }),
+            Trigger(Src.Keyboard, Act.Rigidbody, e => { e.RigidbodyForEvent.Target = body; e.RigidbodyForEvent.AddForceToDirection = Vector3.up; e.RigidbodyForEvent.Force = 100;
+                e.RigidbodyForEvent.LockXPosition = e.RigidbodyForEvent.LockZPosition = true; }),
+            Trigger(Src.Keyboard, Act.Animation, e => { e.etEvent_catAnimation__TriggeredObject = true; e.etEvent_catAnimation_TargetObjectWithAnim = anim; }),
             Trigger(Src.Keyboard, Act.OpenWeb),
             Trigger(Src.Keyboard, Act.SaveLoad, e => { e.etEvent_catSaveLoad_Behaviour = h; e.etEvent_catSaveLoad_BehaviourVariable = "n"; }),
             Trigger(Src.Keyboard, Act.SaveLoad, e => { e.etEvent_catSaveLoad_Save = false; e.etEvent_catSaveLoad_Behaviour = h; e.etEvent_catSaveLoad_BehaviourVariable = "f"; }),
@@ -62,6 +74,9 @@ public class EventTriggerTests : GameTest
         Assert.Same(tex, image.sprite.texture);
         Assert.True(Color.red == mesh.material.color && gone == null && on.activeSelf && !off.activeSelf && new Vector3(1, 2, 3) == off.transform.position);
         Assert.True(body.velocity.y > 0);
+        Assert.Equal(RigidbodyConstraints.FreezePositionX | RigidbodyConstraints.FreezePositionZ, body.constraints);
+        Assert.Single(anim.Played);
+        Assert.Equal(new Vector3(1, 2, 3), eased.position);
         Assert.Equal(new[] { "https://google.com" }, Host.OpenedUrls);
         Assert.Equal(7f, h.f); // saved from n, loaded into f
         Assert.True(invoked);
@@ -93,7 +108,7 @@ public class EventTriggerTests : GameTest
         var held = Trigger(Src.Keyboard, Act.Custom, e => { e.etEvent_catCustom_TargetBehaviour = h; e.etEvent_catCustom_PropertyName = "n"; e.etEvent_catCustom_PropertyValue = "1"; });
         var up = Trigger(Src.Keyboard, Act.Instantiate, e => { e.etEvent_catInstantiate_SourceToInstantiate = Host.MakePrefab(new GameObject("Seed")); e.etEvent_catInstantiate_LocationToInstantiate = h.transform;
             e.etEvent_catInstantiate_countOfInstantiations = 3; e.etEvent_catInstantiate_interval = 0.1f; e.etEvent_catInstantiate_DestroyInInterval = true; e.etEvent_catInstantiate_DestroyInterval = 0.5f; });
-        held.etEventType_Keyboard = E.etEventType_KeyboardInternal.KeyDown;
+        held.etEventType_Keyboard = E.etEventType_KeyboardInternal.KeyPressed;
         up.etEventType_Keyboard = E.etEventType_KeyboardInternal.KeyUp;
         held.etDisableEventTriggerAfterAction = up.etDisableEventTriggerAfterAction = false;
         Func<int> seeds = () => Host.Roots().Count(g => g.name == "Seed");
@@ -104,12 +119,11 @@ public class EventTriggerTests : GameTest
         Assert.Equal(3, seeds());
         Run("wait 0.5");
         Assert.Equal(0, seeds());
-        // A ray that leaves a "Player" object switches the target on.
+        // A sphere cast no longer than its length that leaves a "Player" object switches the target on.
         var target = new GameObject("Target");
         target.SetActive(false);
         var ray = Trigger(Src.Raycast, Act.Activation, e => e.etEvent_catActivation_ActivateTargetObjects = new[] { target }, 30);
         ray.etEventType_Raycast = E.etEventType_RaycastInternal.RaycastExit;
-        ray.etEventType_Raycast_Linear = true;
         ray.etEventType_Raycast_Length = 5;
         ray.GetComponent<Collider>().enabled = false;
         var player = new GameObject("P", typeof(BoxCollider)) { tag = "Player" };

@@ -21,8 +21,9 @@ public class MenuOptionsTests : GameTest
         var menu = Find("Canvas/GAME/GameMenu");
         Run("press escape");
         Assert.True(menu.activeInHierarchy);
-        Run("press escape", "click Canvas/GAME/Editors/Watch");
+        Run("press escape", "click Canvas/GAME/Editors/Objects", "click Canvas/GAME/Editors/Watch");
         Assert.Equal(GameManager.EditorType.Default, Manager.ss_EditorType);
+        Assert.True(Find("Canvas/GAME/TerrainPanel").activeSelf && !Find("Canvas/GAME/ObjectsPanel").activeSelf);   // the editor escape returns to
         Run("press escape", "wait 0.02");   // leaves watch mode for the terrain editor, the menu stays shut
         Assert.False(menu.activeSelf);
         Assert.Equal(new[] { "InGame_WatchMode", "InGame_WatchModeDisable" }, Find<Animation>("Canvas/GAME").Played.Distinct());
@@ -58,16 +59,16 @@ public class MenuOptionsTests : GameTest
         Run("set Canvas/Options/ResolutionDropdown 1280x1024", "set Canvas/Options/QualityDropdown Low", "set Canvas/Options/MasterVolumeSlider 0.5",
             "set Canvas/Options/MusicVolumeSlider 0.3", "set Canvas/Options/SubtitlesToggle off", "click Canvas/Options/Keys/Key(Clone)/Value");
         Assert.True(Find("Canvas/Options/PressAKey").activeSelf);
-        Run("press i", "click Canvas/Options/Apply", "click Canvas/Options/Close", "press escape");
+        Run("press =", "click Canvas/Options/Apply", "click Canvas/Options/Close", "press escape");
         Assert.False(Find("Canvas/Options/PressAKey").activeSelf);
-        Assert.Equal("i", Text("Canvas/Options/Keys/Key(Clone)/Value/Forward"));
+        Assert.Equal("=", Text("Canvas/Options/Keys/Key(Clone)/Value/Forward"));
         Assert.Equal(1280, Screen.width);
         Assert.Equal(1, QualitySettings.GetQualityLevel());
         Assert.Equal(0.5f, AudioListener.volume);
         Assert.Equal(0.3f, Manager.EssOptions.Options.Sounds.OPT_MusicSource[0].volume);
         Assert.False(Find("Canvas/SubtitleLine").activeSelf);
         var z = Find("Player").transform.position.z;
-        Run("hold i", "wait 1", "release i");
+        Run("hold =", "wait 1", "release =");
         Assert.InRange(Find("Player").transform.position.z - z, 4.5f, 5.5f);
 
         Restart();   // a second start reads and applies what the first saved
@@ -75,7 +76,7 @@ public class MenuOptionsTests : GameTest
         Run("click Canvas/MENU/Main/Options");
         Assert.Equal(0.3f, Find<Slider>("Canvas/Options/MusicVolumeSlider").value);
         Assert.False(Find<Toggle>("Canvas/Options/SubtitlesToggle").isOn);
-        Assert.Equal("i", Text("Canvas/Options/Keys/Key(Clone)/Value/Forward"));
+        Assert.Equal("=", Text("Canvas/Options/Keys/Key(Clone)/Value/Forward"));
         Run("click Canvas/Options/Revert");
         Assert.Equal(1, QualitySettings.GetQualityLevel());   // reverted, not yet applied
         Assert.Equal("w", Text("Canvas/Options/Keys/Key(Clone)/Value/Forward"));
@@ -85,6 +86,8 @@ public class MenuOptionsTests : GameTest
         Assert.Contains("Forward=w,", Prefs);
         Run("click Canvas/Options/Clear");
         Assert.DoesNotContain("GAME.", Prefs);
+        Run("click Canvas/Options/Keys/Key(Clone)/Value", "press enter");   // the keypad's enter
+        Assert.Equal("enter", Text("Canvas/Options/Keys/Key(Clone)/Value/Forward"));
         Assert.Empty(Host.Exceptions);
     }
 

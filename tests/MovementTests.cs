@@ -32,6 +32,15 @@ public class MovementTests : GameTest
         Assert.InRange(moved.y, 0.3f, 0.5f);
         Assert.InRange(moved.x, -2.4f, -2f);
         Assert.True(sound.volume <= 0);
+        // Flying toward a direction object goes the way that object faces.
+        var move = Player.GetComponent<EssKIT_Movement>();
+        move.MoveToDirection = _MoveToDirection.Object;
+        move.MoveToDirectionObject = new GameObject("Facing").transform;
+        move.MoveToDirectionObject.eulerAngles = new Vector3(0, 90, 0);
+        start = Player.position;
+        Run("hold w", "wait 0.5", "release w", "wait 1");
+        Assert.InRange(Player.position.x - start.x, 2, 3);
+        Assert.Equal(start.z, Player.position.z, 1);
         Assert.Empty(Host.Exceptions);
     }
 
@@ -129,7 +138,7 @@ public class MovementTests : GameTest
         Assert.Equal("space", Manager.EssOptions.Action__OPTIONS_GetKey("Jump"));
         Assert.Equal("a", Manager.EssOptions.Action__OPTIONS_GetKey("Fly"));
         Assert.Equal("k", EssKIT_Options.Action__OPTIONS_GetKey("Jump", new[] { "Forward=w", "Jump=k" }));
-        Assert.Equal("c", EssKIT_Options.Action__OPTIONS_GetKey("a=b", new[] { "a=b=c" }));
+        Assert.Equal("=", EssKIT_Options.Action__OPTIONS_GetKey("Forward", new[] { "Forward==" }));
         Assert.Equal("", EssKIT_Options.Action__OPTIONS_GetKey("Jump", new[] { "Forward=w" }));
         Assert.Equal("", EssKIT_Options.Action__OPTIONS_GetKey("Jump", new[] { "junk", "Jump=k" }));
 

@@ -44,9 +44,9 @@ public class ObjectEditorTests : GameTest
     {
         CreateWorld("Garden");
         var rock = Place("Props", "Rock", new Vector3(2, 0, 0));
-        Run("scroll 0.125");
+        Run("hold left ctrl", "scroll 0.125", "release left ctrl");
         Assert.Equal(Vector3.one * 2, rock.transform.localScale);
-        Run("hold left ctrl", "scroll 0.5", "release left ctrl");
+        Run("scroll 0.5");
         Assert.Equal(45, rock.transform.eulerAngles.y, 1);
         Assert.Equal(Vector3.one * 2, rock.transform.localScale);
         Run("set Canvas/GAME/Inspector/RotationSlider 120", "set Canvas/GAME/Inspector/SizeSlider 3", "press mouse 1");

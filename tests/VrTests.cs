@@ -26,7 +26,7 @@ public class VrTests : GameTest
         System.Func<string, string> pad = side => vr == "vive" ? "vr " + side + " pad hold" : "wait 0.02";
         // Trigger down on a catalogue button spawns the object; held, it carries it to where the laser meets the ground.
         Right.LookAt(new Vector3(0, 0, 2));
-        Run("click " + V + "GAME/ObjectsPanel/Categories/Props", "vr right trigger hold", "click " + V + "GAME/ObjectsPanel/Catalogue/Props/Props_Rock",
+        Run("click " + V + "GAME/Editors/Objects", "click " + V + "GAME/ObjectsPanel/Categories/Props", "vr right trigger hold", "click " + V + "GAME/ObjectsPanel/Catalogue/Props/Props_Rock",
             "wait 1", "vr right trigger release", "wait 0.2");
         Near(new Vector3(0, 0, 2), Rocks().Single().transform.position);
         Near(new Vector3(0, 0, 2), C.VR_Line.GetPosition(1));
@@ -49,7 +49,9 @@ public class VrTests : GameTest
         Assert.InRange(brush.SS_BrushSize, 64, 67);
         Assert.InRange(brush.SS_BrushStrength, 4.3f, 4.7f);
         Assert.Equal(brush.SS_BrushSize, Find<Slider>(V + "GAME/TerrainPanel/RadiusSlider").value);
-        // Left menu (Oculus left Two) opens the game menu in place of the editors.
+        // Watch hides the editors; the left menu (Oculus left Two) brings them back on the VR panel, then opens the game menu.
+        Run("click " + V + "GAME/Editors/Watch", "vr left menu press");
+        Assert.Equal("InGame_WatchModeDisable", Find<Animation>(V + "GAME").Played.Last());
         Run("vr left menu press");
         Assert.True(Find(V + "GameMenu").activeSelf);
         Assert.False(Find(V + "GAME").activeSelf);
@@ -111,14 +113,14 @@ public class VrTests : GameTest
     {
         Game.Setup(Data);
         StartMenu();
-        foreach (var name in new[] { "Isle", "%Scenario%" }) System.IO.Directory.CreateDirectory(Data + "/Data/" + name);
-        System.IO.File.WriteAllBytes(Data + "/Data/Isle/Isle_Shot.jpg", new Texture2D(64, 32).EncodeToJPG());
+        foreach (var name in new[] { "Isle.2", "%Scenario%" }) System.IO.Directory.CreateDirectory(Data + "/Data/" + name);
+        System.IO.File.WriteAllBytes(Data + "/Data/Isle.2/Isle.2_Shot.jpg", new Texture2D(64, 32).EncodeToJPG());
         Run("click Canvas/MENU/Main/Workshop", "click Canvas/MENU/Main/Workshop");
-        Assert.Equal(new[] { "Isle" }, Find("Canvas/Workshop/Items").GetComponentsInChildren<Text>().Select(t => t.text));
-        Run("click Canvas/Workshop/Items/Isle/Load");
+        Assert.Equal(new[] { "Isle.2" }, Find("Canvas/Workshop/Items").GetComponentsInChildren<Text>().Select(t => t.text));
+        Run("click Canvas/Workshop/Items/Isle.2/Load");
         var upload = Find<LapinerTools.Steam.UI.SteamWorkshopUIUpload>("Canvas/Workshop/Upload");
         Assert.True(upload.gameObject.activeSelf);
-        Assert.Equal(Data + "/Data/Isle", upload.IconPath);
+        Assert.Equal(Data + "/Data/Isle.2", upload.IconPath);
         Assert.Equal(64, upload.Icon.width);
         Assert.Same(upload.Icon, Find<RawImage>("Canvas/Workshop/Upload/IconRect/RawImage").texture);
         Assert.Empty(Host.Exceptions);

@@ -59,7 +59,7 @@ public class WeatherTests : GameTest
     public void FluidsOnThenColourSpeedSizeAndTransparencyThenOff()
     {
         CreateWorld("Springs");
-        Run("click " + Fluids + "Enable");
+        Run("click Canvas/GAME/Editors/Objects", "click " + Fluids + "Enable");
         var emitter = Find("FluidEmitter");
         Assert.Equal(new Vector3(0, 10, 0), emitter.transform.position);
         Assert.Same(emitter.GetComponent<GenericObject>(), Manager.Selected_GameObject);

@@ -177,10 +177,8 @@ namespace Essential_Kit
 		void Awake() //This Method gets called at the very beginning before all Start Methods
 		{
 			//This Method Is Only Executed If A Settings File With The Name Given In Our Current Component Exists... If Not The Value Of etEventSelection_Mouse_CustomSpecialInput Is Not Modified
-			if (etEventSelection != etEventSelection_Internal.Keyboard)
+			if (etEventSelection == etEventSelection_Internal.Keyboard)
 			{
-				// Runs for every selection except Keyboard, yet only Update's Keyboard branch ever
-				// reads the custom input by name.
 				if (etEventSelection_Mouse_SpecialKeyInput == true)
 				{
 					// The custom input must have the form "File=Key". The part before the first
@@ -214,26 +212,24 @@ namespace Essential_Kit
 			{
 				if (etEventType_Keyboard == etEventType_KeyboardInternal.KeyDown)
 				{
-					// KeyDown uses GetKey, which fires on every frame the key is held. KeyPressed
-					// uses GetKeyDown, which fires once on the press frame. The enum names are the
-					// reverse of the Input method names.
-					if (etEventSelection_Mouse_SpecialKeyInput == true && Input.GetKey(etEventSelection_Mouse_CustomSpecialInput))
-					{
-						etEvent_RenderEventTrigger();
-					}
-					else if (etEventSelection_Mouse_SpecialKeyInput == false && Input.GetKey(etEventSelection_Mouse_Input))
-					{
-						etEvent_RenderEventTrigger();
-					}
-				}
-				else if (etEventType_Keyboard == etEventType_KeyboardInternal.KeyPressed)
-				{
 					// Fires once, on the frame the key goes down.
 					if (etEventSelection_Mouse_SpecialKeyInput == true && Input.GetKeyDown(etEventSelection_Mouse_CustomSpecialInput))
 					{
 						etEvent_RenderEventTrigger();
 					}
 					else if (etEventSelection_Mouse_SpecialKeyInput == false && Input.GetKeyDown(etEventSelection_Mouse_Input))
+					{
+						etEvent_RenderEventTrigger();
+					}
+				}
+				else if (etEventType_Keyboard == etEventType_KeyboardInternal.KeyPressed)
+				{
+					// Fires on every frame the key is held.
+					if (etEventSelection_Mouse_SpecialKeyInput == true && Input.GetKey(etEventSelection_Mouse_CustomSpecialInput))
+					{
+						etEvent_RenderEventTrigger();
+					}
+					else if (etEventSelection_Mouse_SpecialKeyInput == false && Input.GetKey(etEventSelection_Mouse_Input))
 					{
 						etEvent_RenderEventTrigger();
 					}
@@ -268,9 +264,7 @@ namespace Essential_Kit
 			}
 			else
 			{
-				// The sphere cast passes no distance, so it reaches infinitely and ignores
-				// etEventType_Raycast_Length.
-				_rayCast = Physics.SphereCast(this.transform.position, etEventType_Raycast_Radius, this.transform.forward, out _hitInfo);
+				_rayCast = Physics.SphereCast(this.transform.position, etEventType_Raycast_Radius, this.transform.forward, out _hitInfo, etEventType_Raycast_Length);
 			}
 
 			if (_rayCast == true) //EVENT TRIGGER - RAYCAST
@@ -730,11 +724,9 @@ namespace Essential_Kit
 				{
 					if (etEventSector.etEvent_catAnimation_SpecificAnimation == true && etEventSector.etEvent_catAnimation_AnimationToPlay != null)
 					{
-						// Here the assigned Animation component is played, yet the check on the
-						// next branch looks at the sender.
 						etEventSector.etEvent_catAnimation_TargetObjectWithAnim.CrossFade(etEventSector.etEvent_catAnimation_AnimationToPlay.name);
 					}
-					else if (sender.GetComponent<Animation>() != null)
+					else
 					{
 						etEventSector.etEvent_catAnimation_TargetObjectWithAnim.Play();
 					}
@@ -783,34 +775,32 @@ namespace Essential_Kit
 
 				if (etEventSector.RigidbodyForEvent.LockXPosition == true)
 				{
-					// Assigning a single flag clears every constraint set earlier, including ones
-					// set in the Inspector.
-					etEventSector.RigidbodyForEvent.Target.constraints = RigidbodyConstraints.FreezePositionX;
+					etEventSector.RigidbodyForEvent.Target.constraints |= RigidbodyConstraints.FreezePositionX;
 				}
 
 				if (etEventSector.RigidbodyForEvent.LockYPosition == true)
 				{
-					etEventSector.RigidbodyForEvent.Target.constraints = RigidbodyConstraints.FreezePositionY;
+					etEventSector.RigidbodyForEvent.Target.constraints |= RigidbodyConstraints.FreezePositionY;
 				}
 
 				if (etEventSector.RigidbodyForEvent.LockZPosition == true)
 				{
-					etEventSector.RigidbodyForEvent.Target.constraints = RigidbodyConstraints.FreezePositionZ;
+					etEventSector.RigidbodyForEvent.Target.constraints |= RigidbodyConstraints.FreezePositionZ;
 				}
 
 				if (etEventSector.RigidbodyForEvent.LockXRotation == true)
 				{
-					etEventSector.RigidbodyForEvent.Target.constraints = RigidbodyConstraints.FreezeRotationX;
+					etEventSector.RigidbodyForEvent.Target.constraints |= RigidbodyConstraints.FreezeRotationX;
 				}
 
 				if (etEventSector.RigidbodyForEvent.LockYRotation == true)
 				{
-					etEventSector.RigidbodyForEvent.Target.constraints = RigidbodyConstraints.FreezeRotationY;
+					etEventSector.RigidbodyForEvent.Target.constraints |= RigidbodyConstraints.FreezeRotationY;
 				}
 
 				if (etEventSector.RigidbodyForEvent.LockZRotation == true)
 				{
-					etEventSector.RigidbodyForEvent.Target.constraints = RigidbodyConstraints.FreezeRotationZ;
+					etEventSector.RigidbodyForEvent.Target.constraints |= RigidbodyConstraints.FreezeRotationZ;
 				}
 			}
 			else if (etEventSector.etEventActionCategory == etEventSectorInternal.etEventActionCategoryInternal.OpenWeb && !string.IsNullOrEmpty(etEventSector.etEvent_catOpenWeb_WebAddress)) //Open Web Page
@@ -1081,13 +1071,10 @@ namespace Essential_Kit
 
 			float timeElapsed = 0;
 
-			// Loops until the magnitudes of position, Euler rotation and scale each match their
-			// targets, not the vectors themselves. Two different positions with equal length count
-			// as arrived. A target rotation whose Euler angles Unity reports in another equivalent
-			// form, such as -90 against 270, may never match.
-			while (!Mathf.Approximately(etEventSector.etEvent_catTransform_TargetTransform.position.magnitude, etEventSector.etEvent_catTransform_MoveToLocation.magnitude) ||
-			!Mathf.Approximately(etEventSector.etEvent_catTransform_TargetTransform.rotation.eulerAngles.magnitude, etEventSector.etEvent_catTransform_RotateToRotation.magnitude) ||
-			!Mathf.Approximately(etEventSector.etEvent_catTransform_TargetTransform.localScale.magnitude, etEventSector.etEvent_catTransform_Scale.magnitude))
+			// Loops until position, rotation and scale each match their targets.
+			while (etEventSector.etEvent_catTransform_TargetTransform.position != etEventSector.etEvent_catTransform_MoveToLocation ||
+			etEventSector.etEvent_catTransform_TargetTransform.rotation != Quaternion.Euler(etEventSector.etEvent_catTransform_RotateToRotation) ||
+			etEventSector.etEvent_catTransform_TargetTransform.localScale != etEventSector.etEvent_catTransform_Scale)
 			{
 				// The lerp fraction is elapsed seconds divided by etEvent_catTransform_LerpSpeed,
 				// so this value is a duration rather than a speed. With 0.25 the move completes

@@ -394,7 +394,7 @@ namespace Essential_Kit
 					if (MoveToDirection == _MoveToDirection.Self)
 						MoveDirection = SourceTarget.transform.TransformDirection(MoveDirection);
 					else if (MoveToDirection == _MoveToDirection.Object)
-						MoveDirection = MoveToDirectionObject.TransformDirection(new Vector3(0f, MoveDirection.y, 0f));
+						MoveDirection = MoveToDirectionObject.TransformDirection(MoveDirection);
 
 
 					// Calculate speed to move side

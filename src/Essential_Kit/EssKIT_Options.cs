@@ -195,7 +195,7 @@ namespace Essential_Kit
                 }
                 else if (Input.GetKeyDown(KeyCode.KeypadEnter))
                 {
-                    TargetButton.GetComponentInChildren<Text>().text = "return";
+                    TargetButton.GetComponentInChildren<Text>().text = "enter";
                     Internal_OPTIONS_RefreshKeyboard(TargetButton.GetComponentInChildren<Text>().name, TargetButton.GetComponentInChildren<Text>().text);
                     TargetButton = null;
                     Options.Keyboard.CurrentlyChangingKeyHolder.SetActive(false);
@@ -296,9 +296,7 @@ namespace Essential_Kit
                         {
                             string _B = KeyboardBuffer[indexx];
 
-                            // Splitting on the last '=' turns "Jump=space" into the name "Jump"
-                            // and the key "space".
-                            string _C = _B.Substring(0, _B.LastIndexOf('='));
+                            string _C = _B.Substring(0, _B.IndexOf('='));
 
                             if (key.Name == _C)
                             {
@@ -677,7 +675,7 @@ namespace Essential_Kit
                     {
                         // An entry without '=' gives an index of -1, and Substring throws. The
                         // catch then returns empty, and later entries are not checked.
-                        string _C = includes.Substring(0, includes.LastIndexOf('='));
+                        string _C = includes.Substring(0, includes.IndexOf('='));
 
                         if (KeyName == _C)
                         {
