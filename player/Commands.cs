@@ -23,7 +23,7 @@ namespace Player
             "wait SECONDS | press KEY | hold KEY | release KEY | mouse X Y | scroll AMOUNT | click PATH | set PATH VALUE |\n" +
             "color PATH R G B [A] | vr left|right trigger|grip|menu|pad press|hold|release | vr left|right stick X Y |\n" +
             "vr left|right aim X Y Z | " +
-            "show | show PATH | quit        (KEY: Unity key names such as a, space, left ctrl, escape, mouse 0)";
+            "show | show PATH | quit        (KEY: Unity key names such as a, space, left ctrl, escape, mouse 0; a PATH step NAME#N: the Nth of that name)";
 
         /// <summary>Runs one command line; false when the start should end.</summary>
         public bool Run(string line)
@@ -31,6 +31,9 @@ namespace Player
             var parts = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
             if (parts.Length == 0) return true;
             string cmd = parts[0], arg = parts.Length > 1 ? parts[1].Trim() : "";
+            // A click, set or color first brings the pointer onto the UI for a frame, then acts, then runs its frame there.
+            Host.PointerOverUI = cmd == "click" || cmd == "set" || cmd == "color";
+            if (Host.PointerOverUI) Host.Step(1);
             try
             {
                 switch (cmd)
@@ -62,6 +65,7 @@ namespace Player
                 Host.Report(e, line);
             }
             Host.Step(1);
+            Host.PointerOverUI = false;
             return !Host.QuitRequested;
         }
 
@@ -70,15 +74,24 @@ namespace Player
             return arg.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(s => float.Parse(s, Inv)).ToArray();
         }
 
-        /// <summary>An object by hierarchy path, "Root/Child/Child", inactive ones included.</summary>
+        /// <summary>An object by hierarchy path, "Root/Child/Child", inactive ones included; a step "NAME#N" is the Nth of that name.</summary>
         public static GameObject Find(string path)
         {
-            var names = path.Split(new[] { '/' }, 2);
-            foreach (var root in Host.Roots().Where(r => r.name == names[0]))
+            var t = Walk(Host.Roots().Select(r => r.transform), path.Split('/'), 0);
+            return t == null ? null : t.gameObject;
+        }
+
+        static Transform Walk(System.Collections.Generic.IEnumerable<Transform> level, string[] steps, int i)
+        {
+            string name = steps[i];
+            int hash = name.LastIndexOf('#'), n = 0;
+            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out n)) name = name.Substring(0, hash);
+            var named = level.Where(t => t.name == name).ToList();
+            if (n > 0) named = named.Skip(n - 1).Take(1).ToList();
+            foreach (var t in named)
             {
-                if (names.Length == 1) return root;
-                var t = root.transform.Find(names[1]);
-                if (t != null) return t.gameObject;
+                var found = i == steps.Length - 1 ? t : Walk(t.Cast<Transform>(), steps, i + 1);
+                if (found != null) return found;
             }
             return null;
         }
@@ -217,12 +230,17 @@ namespace Player
             var line = new string(' ', depth * 2) + go.name;
             if (!(t is RectTransform))
             {
-                if (go.GetComponentInChildren<Renderer>() == null && go.GetComponentInChildren<Collider>() == null && go.GetComponentInChildren<Camera>() == null) return;
-                line += " at " + t.position;
-                var cam = Camera.main;
-                var s = cam == null ? Vector3.zero : cam.WorldToScreenPoint(t.position);
-                if (go.GetComponent<GenericObject>() != null && s.z > 0) line += " screen (" + s.x.ToString("0", Inv) + ", " + s.y.ToString("0", Inv) + ")";
-                sb.AppendLine(line);
+                if (go.GetComponentInChildren<Renderer>() != null || go.GetComponentInChildren<Collider>() != null || go.GetComponentInChildren<Camera>() != null)
+                {
+                    line += " at " + t.position;
+                    var cam = Camera.main;
+                    var s = cam == null ? Vector3.zero : cam.WorldToScreenPoint(t.position);
+                    if (go.GetComponent<GenericObject>() != null && s.z > 0) line += " screen (" + s.x.ToString("0", Inv) + ", " + s.y.ToString("0", Inv) + ")";
+                    sb.AppendLine(line);
+                }
+                // UI held by a world object (the VR canvases on the rig) prints like the PC canvas.
+                foreach (Transform child in t)
+                    if (child.GetComponentInChildren<RectTransform>() != null) Describe(child, depth + 1, sb);
                 return;
             }
             var text = go.GetComponent<Text>();

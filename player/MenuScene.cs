@@ -182,7 +182,7 @@ namespace Player
             move.InputKeyboard.LoadInputFromOptionsRegistry = true;
             var camera = Head("Main Camera", player.transform, Vector3.zero);
             camera.AddComponent<EssKIT_Camera>();
-            camera.transform.localRotation = Quaternion.Euler(35, 0, 0);
+            camera.transform.localRotation = Quaternion.Euler(25, 0, 0);
             gm.ss_Camera_TargetMoveElement = move;
             gm.ss_Camera_TargetCameraMain = camera.GetComponent<Camera>();
         }
@@ -259,7 +259,7 @@ namespace Player
             ui.HELPER_UI_ChangeResize = UI("ResizeHelper", game.Root.transform);
             foreach (var h in new[] { ui.HELPER_UI_ChangeRadius, ui.HELPER_UI_ChangeStrength, ui.HELPER_UI_ChangeRotation, ui.HELPER_UI_ChangeResize })
                 h.AddComponent<Animation>();
-            var help = UI("Help", game.Menu.transform, false);
+            var help = UI("HelpPanel", game.Menu.transform, false);
             foreach (var n in new[] { "Help_Pause", "Help_Controls", "Help_TerrainE", "Help_TerrainEC", "Help_TerrainEC2", "Help_ObjectsE", "Help_ObjectsEC", "Help_ObjectsEC2" })
                 Label(help.transform, n);
             Button(help.transform, "Close", "Back3", () => help.SetActive(false));
@@ -504,6 +504,7 @@ namespace Player
             ui.UI_CAT_Menu_VR = menu.Root; ui.UI_Main_VR = menu.Main; ui.UI_Scenario_VR = menu.Scenario; ui.UI_Explore_VR = menu.Explore; ui.UI_CreateNew_VR = menu.Create;
             ui.UI_Sizes_VR = menu.Sizes; ui.GroundColor_VR = menu.GroundColor; ui.SkyColor_VR = menu.SkyColor; ui.WorldName_VR = menu.WorldName;
             sls.MainTransformLayoutVR = menu.Slots;
+            Button(menu.Main.transform, "Workshop", null, gm.MENU_OpenWorkshop, gm.WorkShop_Load);
             menu.WorldName.gameObject.AddComponent<Button>().onClick.AddListener(() => gm.KEYBOARD_SelectInput(ui.WorldName_VR));
             BallPicker(menu.Create.transform, "GroundBall", new Vector3(-0.6f, -0.5f, -0.2f), menu.GroundColor);
             BallPicker(menu.Create.transform, "SkyBall", new Vector3(0.6f, -0.5f, -0.2f), menu.SkyColor);
@@ -776,7 +777,7 @@ namespace Player
             gm.A_MusicClipPlaylist = new[] { Clip("Theme1", 120), Clip("Theme2", 150), Clip("Theme3", 90) };
             var music = Audio("Music", audio);
             sounds.AddRange(gm.A_ButtonSounds);
-            sounds.AddRange(new[] { gm.A_VoxelEditingSound, gm.A_RainingAudio, gm.A_WindAudio, gm.A_MovementSound, gm.ss_WaterSounds });
+            sounds.AddRange(new[] { gm.A_VoxelEditingSound, gm.A_RainingAudio, gm.A_WindAudio, gm.ss_WaterSounds });
             gm.EssOptions.Options.Sounds.OPT_MusicSource = new[] { music };
             gm.EssOptions.Options.Sounds.OPT_SoundSource = sounds.ToArray();
             gm.EssOptions.FogRender = fogRenderers.ToArray();

@@ -44,6 +44,9 @@ public class CampaignTests : GameTest
         var marker = Find("Level0Marker");
         Assert.True(marker.activeSelf);
         Run("click Canvas/GAME/Editors/Terrain", "set Canvas/GAME/TerrainPanel/StrengthSlider 10");
+        MouseAt(new Vector3(10, 0, 8));   // ground as high but beside the marker does not reach it
+        Run("hold mouse 0", "wait 5", "release mouse 0", "wait 5");
+        Assert.True(Find("Canvas/Tutorial0").activeSelf && Find<MeshFilter>("Terrain").mesh.vertices.Max(v => v.y) > 4);
         MouseAt(new Vector3(0, 1.5f, 0));
         Run("hold mouse 0", "wait 3.5", "release mouse 0", "wait 2");
         Assert.True(Find("Canvas/Tutorial0").activeSelf);
@@ -119,13 +122,13 @@ public class CampaignTests : GameTest
         // The campaign's water covers the ground: lower it so that there is land to build on.
         Run("click Canvas/GAME/Editors/Terrain", "set Canvas/GAME/TerrainPanel/WaterLevelSlider -3");
         for (int i = 0; i < 5; i++) Place("Humans", i % 2 == 0 ? "Man" : "Woman", new Vector3(2 * i - 4, 0, 0));
-        Run("wait 30");
+        Run("wait 20");
         Assert.Equal("Buildings raised by humans: 5/5", Task(5));
         Assert.All(Tagged("ByHuman"), b => Assert.Equal("Hut", b.GetComponent<GenericObject>().gg_Name));
         Run("wait 15");
         Assert.NotNull(Task(6));
         int huts = Tagged("ByHuman").Length;
-        Run("wait 20");
+        Run("wait 40");
         var built = Tagged("ByHuman").Select(b => b.GetComponent<GenericObject>()).ToList();
         int houses = built.Count(b => b.gg_Name == "House");
         Assert.InRange(houses, 1, 5);

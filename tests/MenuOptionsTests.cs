@@ -29,7 +29,9 @@ public class MenuOptionsTests : GameTest
         Assert.Equal(new[] { "InGame_WatchMode", "InGame_WatchModeDisable" }, Find<Animation>("Canvas/GAME").Played.Distinct());
         Assert.True(Find<MDM_SculptingPro>("Terrain").enabled);
 
-        Run("press escape", "click Canvas/GAME/GameMenu/Save", "click Canvas/GAME/GameMenu/BackToMenu", "click Canvas/GAME/GameMenu/BackDialog/Yes", "wait 2.1");
+        Run("press escape", "click Canvas/GAME/GameMenu/Help");
+        Assert.True(Find("Canvas/GAME/GameMenu/HelpPanel").activeSelf);
+        Run("click Canvas/GAME/GameMenu/HelpPanel/Close", "click Canvas/GAME/GameMenu/Save", "click Canvas/GAME/GameMenu/BackToMenu", "click Canvas/GAME/GameMenu/BackDialog/Yes", "wait 2.1");
         Assert.True(Find("Canvas/MENU/Main").activeInHierarchy);
         Assert.Null(Find("Terrain"));
         Run("click Canvas/MENU/Main/Website", "click Canvas/MENU/Main/Workshop", "click Canvas/Workshop/Items/Foo/Load");
@@ -73,6 +75,7 @@ public class MenuOptionsTests : GameTest
 
         Restart();   // a second start reads and applies what the first saved
         Assert.Equal(1, QualitySettings.GetQualityLevel());
+        Assert.Equal((1280, 1024), (Screen.width, Screen.height));
         Run("click Canvas/MENU/Main/Options");
         Assert.Equal(0.3f, Find<Slider>("Canvas/Options/MusicVolumeSlider").value);
         Assert.False(Find<Toggle>("Canvas/Options/SubtitlesToggle").isOn);
@@ -86,8 +89,9 @@ public class MenuOptionsTests : GameTest
         Assert.Contains("Forward=w,", Prefs);
         Run("click Canvas/Options/Clear");
         Assert.DoesNotContain("GAME.", Prefs);
-        Run("click Canvas/Options/Keys/Key(Clone)/Value", "press enter");   // the keypad's enter
-        Assert.Equal("enter", Text("Canvas/Options/Keys/Key(Clone)/Value/Forward"));
+        Run("click Canvas/Options/Keys/Key(Clone)#2/Value", "press enter");   // the second row, to the keypad's enter
+        Assert.Equal("enter", Find("Canvas/Options/Keys/Key(Clone)#2/Value").GetComponentInChildren<Text>().text);
+        Assert.Equal("w", Text("Canvas/Options/Keys/Key(Clone)/Value/Forward"));
         Assert.Empty(Host.Exceptions);
     }
 

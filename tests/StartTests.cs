@@ -14,6 +14,7 @@ public class StartTests : GameTest
         Assert.Equal("Campaign", Text("Canvas/MENU/Main/Campaign/Scenario"));
         Assert.True(System.IO.Directory.Exists(Data + "/Data"));
         Assert.True(Manager.EssOptions.Options.Sounds.OPT_MusicSource[0].isPlaying);
+        Assert.Equal(0, Manager.A_MovementSound.volume);   // heard only while the rig moves
         Assert.False(Find("VRMenu").activeSelf);
         // The playlist starts at any of its three clips, the last one too.
         var first = new System.Collections.Generic.HashSet<string>();

@@ -111,18 +111,18 @@ public class VrTests : GameTest
     [Fact]
     public void WorkshopListsWorldsButTheCampaignAndHandsOneToTheUploadPanel()
     {
-        Game.Setup(Data);
+        const string W = "VRAnchors/WorkshopPos_Menu/Workshop/";   // where the VR menu shows it
         StartMenu();
         foreach (var name in new[] { "Isle.2", "%Scenario%" }) System.IO.Directory.CreateDirectory(Data + "/Data/" + name);
         System.IO.File.WriteAllBytes(Data + "/Data/Isle.2/Isle.2_Shot.jpg", new Texture2D(64, 32).EncodeToJPG());
-        Run("click Canvas/MENU/Main/Workshop", "click Canvas/MENU/Main/Workshop");
-        Assert.Equal(new[] { "Isle.2" }, Find("Canvas/Workshop/Items").GetComponentsInChildren<Text>().Select(t => t.text));
-        Run("click Canvas/Workshop/Items/Isle.2/Load");
-        var upload = Find<LapinerTools.Steam.UI.SteamWorkshopUIUpload>("Canvas/Workshop/Upload");
+        Run("click VRMenu/MENU/Main/Workshop", "click VRMenu/MENU/Main/Workshop");
+        Assert.Equal(new[] { "Isle.2" }, Find(W + "Items").GetComponentsInChildren<Text>().Select(t => t.text));
+        Run("click " + W + "Items/Isle.2/Load");
+        var upload = Find<LapinerTools.Steam.UI.SteamWorkshopUIUpload>(W + "Upload");
         Assert.True(upload.gameObject.activeSelf);
         Assert.Equal(Data + "/Data/Isle.2", upload.IconPath);
         Assert.Equal(64, upload.Icon.width);
-        Assert.Same(upload.Icon, Find<RawImage>("Canvas/Workshop/Upload/IconRect/RawImage").texture);
+        Assert.Same(upload.Icon, Find<RawImage>(W + "Upload/IconRect/RawImage").texture);
         Assert.Empty(Host.Exceptions);
     }
 
@@ -138,6 +138,7 @@ public class VrTests : GameTest
             Assert.Equal(LanguageManager.Warning_WorldNameMissing, shown.text);
             Assert.Single(shown.GetComponent<Animation>().Played);
             Assert.Equal("", quiet.text);
+            Assert.Contains("Alert: \"" + shown.text + "\"", Commands.ScreenText());   // `show` prints the head canvas too
         }
         Assert.Empty(Host.Exceptions);
     }

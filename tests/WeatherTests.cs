@@ -62,6 +62,8 @@ public class WeatherTests : GameTest
         Run("click Canvas/GAME/Editors/Objects", "click " + Fluids + "Enable");
         var emitter = Find("FluidEmitter");
         Assert.Equal(new Vector3(0, 10, 0), emitter.transform.position);
+        var seen = Camera.main.WorldToScreenPoint(emitter.transform.position);   // on screen from the spawn
+        Assert.True(seen.z > 0 && seen.y > 0 && seen.y < Screen.height);
         Assert.Same(emitter.GetComponent<GenericObject>(), Manager.Selected_GameObject);
         Assert.Equal("Fluid\n<size=11>Fluids</size>", Text("Canvas/GAME/Inspector/ObjName"));
         Assert.False(Find<Button>(Fluids + "Enable").interactable);

@@ -96,7 +96,20 @@ namespace UnityEngine
         public static int width { get; private set; } = 1920;
         public static int height { get; private set; } = 1080;
         public static bool fullScreen { get; set; } = true;
-        public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
+        // The chosen resolution lasts in the PlayerPrefs file, as the engine keeps its screen settings between starts.
+        public static void SetResolution(int w, int h, bool full)
+        {
+            width = w; height = h; fullScreen = full;
+            PlayerPrefs.SetInt("Screenmanager Resolution Width", w);
+            PlayerPrefs.SetInt("Screenmanager Resolution Height", h);
+            PlayerPrefs.SetInt("Screenmanager Fullscreen mode", full ? 1 : 0);
+        }
+        internal static void Load()
+        {
+            width = PlayerPrefs.GetInt("Screenmanager Resolution Width", 1920);
+            height = PlayerPrefs.GetInt("Screenmanager Resolution Height", 1080);
+            fullScreen = PlayerPrefs.GetInt("Screenmanager Fullscreen mode", 1) == 1;
+        }
         static Screen() { Host.ResetHooks += () => { width = 1920; height = 1080; fullScreen = true; }; }
     }
 

@@ -44,7 +44,7 @@ namespace UnityEngine
         public static void RegisterScene(int index, string name, Action build) { scenes[index] = new KeyValuePair<string, Action>(name, build); }
         public static void RegisterResource(string path, Object asset) { resources[path] = asset; }
         internal static Object LoadResource(string path) { return resources.TryGetValue(path, out var o) ? o : null; }
-        public static void SetDataPath(string path) { Application.dataPathValue = path; PlayerPrefs.Reload(); }
+        public static void SetDataPath(string path) { Application.dataPathValue = path; PlayerPrefs.Reload(); Screen.Load(); }
 
         /// <summary>Turns a hierarchy into a prefab asset: outside the scene, no messages, found by no Find.</summary>
         public static T MakePrefab<T>(T root) where T : Object

@@ -38,7 +38,7 @@ namespace UnityEngine
                 for (int j = 0; j < cols.Count; j++)
                 {
                     if (j == i || (bodies[j] != null && j < i) || bodies[i] == bodies[j]) continue;
-                    if (!Overlap(bounds[i], bounds[j])) continue;
+                    if (!Overlap(bounds[i], bounds[j]) || !Reaches(cols[i], bounds[j]) || !Reaches(cols[j], bounds[i])) continue;
                     var a = cols[i]; var b = cols[j];
                     var key = a.GetInstanceID() < b.GetInstanceID() ? new KeyValuePair<Collider, Collider>(a, b) : new KeyValuePair<Collider, Collider>(b, a);
                     if (kinds.ContainsKey(key)) continue;
@@ -58,6 +58,16 @@ namespace UnityEngine
             Vector3 amn = a.min, amx = a.max, bmn = b.min, bmx = b.max;
             for (int i = 0; i < 3; i++) if (amn[i] > bmx[i] + Touch || bmn[i] > amx[i] + Touch) return false;
             return true;
+        }
+
+        // A mesh touches another collider only where one of its vertices is inside that collider's bounds.
+        static bool Reaches(Collider c, Bounds other)
+        {
+            var m = c is MeshCollider mc ? mc.CurrentMesh() : null;
+            if (m == null) return true;
+            other.extents += Vector3.one * Touch;
+            foreach (var v in m.RawVertices) if (other.Contains(c.transform.TransformPoint(v))) return true;
+            return false;
         }
 
         static void Notify(Collider a, Collider b, bool trigger, string phase) { SendContact(a, b, trigger, phase); SendContact(b, a, trigger, phase); }
