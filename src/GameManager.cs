@@ -273,8 +273,9 @@ public class GameManager : MonoBehaviour {
         EssOptions.Start();
         saveloadSystem = GetComponent<SaveLoadSystem>();
         saveloadSystem.CHECK_Data();
-        // PLAY CLIPS IN CIRCULAR ORDER
-        StartCoroutine(MusicPlayer());
+        // PLAY CLIPS IN CIRCULAR ORDER (on the save/load component, so the scenario refresh's
+        // StopAllCoroutines leaves the playlist running)
+        saveloadSystem.StartCoroutine(MusicPlayer());
     }
     IEnumerator MusicPlayer() {
         // The playlist starts at a random clip and then plays in order, wrapping to the first clip
@@ -1447,7 +1448,8 @@ public class GameManager : MonoBehaviour {
         }
         ss_WaterFluids.transform.parent.GetComponent<ParticleSystem>().startSpeed = wConfig.FluidSpeed;
         ss_WaterFluids.m_pointScale = wConfig.FluidSize;
-        StartCoroutine(RefreshFluidTransp());
+        // Runs on the save/load component, so the scenario refresh below does not stop it.
+        saveloadSystem.StartCoroutine(RefreshFluidTransp());
         // The saved vertices go to the sculpting state and to the mesh, so later edits start from
         // the loaded shape.
         ss_TargetTerrain.ThreatedPoints = wConfig.Vertices;
@@ -1562,8 +1564,9 @@ public class GameManager : MonoBehaviour {
                 indexer++;
                 // Replays the show and hide lists of the earlier levels in order, so a level
                 // loaded directly from a save ends up in the same scene state as one reached by
-                // playing through. The current level's own lists are applied afterwards.
-                if (indexer == saveloadSystem.ScenarioLevel) {
+                // playing through. The current level's own lists are applied afterwards (at level 0
+                // they are the only ones).
+                if (indexer >= saveloadSystem.ScenarioLevel) {
                     break;
                 }
             }
@@ -1584,7 +1587,7 @@ public class GameManager : MonoBehaviour {
                     g.SetActive(true);
                 }
                 indexer++;
-                if (indexer == saveloadSystem.ScenarioLevel) {
+                if (indexer >= saveloadSystem.ScenarioLevel) {
                     break;
                 }
             }

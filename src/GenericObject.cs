@@ -740,7 +740,7 @@ public class GenericObject : MonoBehaviour
         }
 
         // Stops the bounce and also any wander delay or phase timer; the 5-second fallback covers
-        // wandering, and phase 0 is restored below.
+        // wandering, and phase 0 is restored below, with the unlock the phase timer would give.
         StopAllCoroutines();
         selected = false;
         transform.localScale = gg_StartingScale;
@@ -755,6 +755,7 @@ public class GenericObject : MonoBehaviour
                 }
 
                 gg_HumanPhases[0].SetActive(true);
+                alreadystarted = false;
             }
         }
     }

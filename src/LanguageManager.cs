@@ -288,14 +288,13 @@ public class LanguageManager : MonoBehaviour
             try
             {
                 // The key must match a public field name exactly. GetField returns null for an
-                // unknown key, GetValue then throws, and the catch stops the whole load, so the
-                // later passes never run.
+                // unknown key, GetValue then throws, and the catch skips that entry.
                 Text t = GetType().GetField(r.Split(';')[0]).GetValue(this) as Text;
                 if (t != null)
                 {
                     // In VR mode a HelpVR_ key also fills its _Oculus twin, and DOUBLE titles also
-                    // fill the "c" copies. Every such key needs all of those fields or the load
-                    // aborts.
+                    // fill the "c" copies. Every such key needs all of those fields or the rest of
+                    // the entry is skipped.
                     if (r.Split(';')[0].Contains("HelpVR_") && gmmngr.VR_Mode)
                     {
                         t.GetType().GetProperty("text").SetValue(t, r.Split(';')[1], null);
@@ -325,7 +324,7 @@ public class LanguageManager : MonoBehaviour
             catch
             {
                 Debug.LogError("Error while translating. Full: " + r);
-                return;
+                continue;
             }
         }
 

@@ -59,12 +59,12 @@ public class MeteorLogic : MonoBehaviour
         }
         else
         {
-            // Impact effects run once. The first child is detached, kept alive for 5 seconds and
-            // hidden, and the root object of every GenericObject within the sphere cast is
-            // deleted.
+            // Impact effects run once. The first child (the impact) is shown, detached and kept
+            // alive for 5 seconds; the child that then comes first (the meteor's rock) is hidden,
+            // and the root object of every GenericObject within the sphere cast is deleted.
             if (!proceed)
             {
-                if ((bool)hitObject.transform.root.GetComponent<GenericObject>())
+                if ((bool)hitObject && (bool)hitObject.transform.root.GetComponent<GenericObject>())
                 {
                     hitObject.transform.root.GetComponent<GenericObject>().GG_Delete();
                 }

@@ -128,7 +128,7 @@ public class SaveLoadSystem : MonoBehaviour {
 			sw.WriteLine(
 				ConvertEntry(config.SunIntensity.ToString()) + InternalSpace +
 				ConvertEntry(config.SunColor.ToString())+ InternalSpace +
-				ConvertEntry(config.SunRotation.ToString())+ InternalSpace +
+				ConvertEntry(config.SunRotation.ToString("R"))+ InternalSpace +
 				ConvertEntry(config.WeatherType.ToString())+ InternalSpace );
 		
 			sw.WriteLine(
@@ -146,8 +146,8 @@ public class SaveLoadSystem : MonoBehaviour {
 				ConvertEntry(config.FluidSpeed.ToString())+ InternalSpace +
 				ConvertEntry(config.FluidSize.ToString())+ InternalSpace +
 				ConvertEntry(config.FluidColor.ToString())+ InternalSpace +
-				ConvertEntry(config.FluidPosition.ToString())+ InternalSpace +
-				ConvertEntry(config.FluidRotation.ToString())+ InternalSpace);
+				ConvertEntry(config.FluidPosition.ToString("R"))+ InternalSpace +
+				ConvertEntry(config.FluidRotation.ToString("R"))+ InternalSpace);
 
 		// Mess entries hold only tag and position. Other objects also store category index, Euler
 		// rotation and scale, and each must carry a GenericObject.
@@ -155,15 +155,15 @@ public class SaveLoadSystem : MonoBehaviour {
 			foreach (var item in config.Objects) {
 				if (item.tag == "Mess") {
 					sw.WriteLine (ConvertEntry(item.tag)  	    + InternalSpace +
-						ConvertEntry (item.transform.position.ToString ()));
+						ConvertEntry (item.transform.position.ToString ("R")));
 				} else {
 					GenericObject genericObject = item.GetComponent<GenericObject> ();
 					sw.WriteLine (
 						ConvertEntry(genericObject.gg_Name)  	    + InternalSpace +
                         ConvertEntry(genericObject.gg_CategoryInt.ToString()) + InternalSpace +
-                        ConvertEntry (item.transform.position.ToString ())+ InternalSpace +
-						ConvertEntry (item.transform.rotation.eulerAngles.ToString ())+ InternalSpace +
-						ConvertEntry (item.transform.localScale .ToString ())+ InternalSpace  );
+                        ConvertEntry (item.transform.position.ToString ("R"))+ InternalSpace +
+						ConvertEntry (item.transform.rotation.eulerAngles.ToString ("R"))+ InternalSpace +
+						ConvertEntry (item.transform.localScale .ToString ("R"))+ InternalSpace  );
 				}
 			}	
 		} else {
@@ -181,7 +181,7 @@ public class SaveLoadSystem : MonoBehaviour {
 			// Each vector ends in ";" with no newline, and the loader keeps only text closed by
 			// ";". With no vertices the file ends at the style line.
 			foreach(var item in config.Vertices)
-				sw.Write (  ConvertEntry(item.ToString())+ InternalSpace);
+				sw.Write (  ConvertEntry(item.ToString("R"))+ InternalSpace);
 			
 			sw.Close (); fs.Close ();
 			Debug.Log ("Successfully Saved ["+WorldName+".god]");
@@ -588,10 +588,10 @@ public class SaveLoadSystem : MonoBehaviour {
 
 	public void DeleteSlot(GameObject item){
 		try{
-			ClearSlots ();
 			// The recursive delete removes the .god, the screenshot and the folder together. The
 			// list is then rebuilt from disk.
 			Directory.Delete (Application.dataPath + "/Data/" + item.name, true);
+			ClearSlots ();
 			Debug.Log ("Successfully deleted " + item.name);
 			GetSlots ();
 			gmManager.MENU_BUTTON_PLAYSOUND (3);

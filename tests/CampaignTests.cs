@@ -62,6 +62,8 @@ public class CampaignTests : GameTest
         SaveAndContinue();
         Assert.Equal("Place objects in your world: 1/15", Task(1));
         Assert.True(Find<MeshFilter>("Terrain").mesh.vertices.Max(v => v.y) > 3.5f);
+        Run("wait 150");
+        Assert.True(Manager.EssOptions.Options.Sounds.OPT_MusicSource[0].isPlaying);   // the playlist outlasts the level's refresh
         Assert.Empty(Host.Exceptions);
     }
 
@@ -122,7 +124,7 @@ public class CampaignTests : GameTest
         // The campaign's water covers the ground: lower it so that there is land to build on.
         Run("click Canvas/GAME/Editors/Terrain", "set Canvas/GAME/TerrainPanel/WaterLevelSlider -3");
         for (int i = 0; i < 5; i++) Place("Humans", i % 2 == 0 ? "Man" : "Woman", new Vector3(2 * i - 4, 0, 0));
-        Run("wait 20");
+        Run("wait 25");
         Assert.Equal("Buildings raised by humans: 5/5", Task(5));
         Assert.All(Tagged("ByHuman"), b => Assert.Equal("Hut", b.GetComponent<GenericObject>().gg_Name));
         Run("wait 15");

@@ -42,7 +42,7 @@ public class EventTriggerTests : GameTest
     {
         StartMenu();
         var h = New<Holder>(); var text = New<Text>(); var image = New<Image>(); var mesh = New<MeshRenderer>(); var body = New<Rigidbody>(); var anim = New<Animation>();
-        GameObject gone = new GameObject("D"), off = new GameObject("Off"), on = new GameObject("On");
+        GameObject gone = new GameObject("D"), off = new GameObject("Off"), on = new GameObject("On"), snapped = new GameObject("Snapped");
         on.SetActive(false);
         var eased = new GameObject("Eased").transform;
         eased.position = new Vector3(3, 2, 1);   // as far from the origin as its target
@@ -59,12 +59,20 @@ public class EventTriggerTests : GameTest
             Trigger(Src.Keyboard, Act.Destroy, e => e.etEvent_catDestroy_DestroyTargetObjects = new[] { gone }),
             Trigger(Src.Keyboard, Act.Activation, e => { e.etEvent_catActivation_ActivateTargetObjects = new[] { on }; e.etEvent_catActivation_DeActivateTargetObjects = new[] { off }; }),
             Trigger(Src.Keyboard, Act.Transform, e => { e.etEvent_catTransform_TargetTransform = off.transform; e.etEvent_catTransform_MoveToLocation = new Vector3(1, 2, 3); }),
+            // eased, but disabled right after: it lands at once
+            Trigger(Src.Keyboard, Act.Transform, e => { e.etEvent_catTransform_TargetTransform = snapped.transform; e.etEvent_catTransform_MoveToLocation = new Vector3(4, 5, 6);
+                e.etEvent_catTransform_EnableLinearInterpolation = true; }),
+            // the triggered object is asked for, but a key sends none: the prefab is copied
+            Trigger(Src.Keyboard, Act.Instantiate, e => { e.etEvent_catInstantiate_TriggeredObject = true; e.etEvent_catInstantiate_SourceToInstantiate = Host.MakePrefab(new GameObject("Sprout"));
+                e.etEvent_catInstantiate_LocationToInstantiate = h.transform; }),
             Trigger(Src.Keyboard, Act.Rigidbody, e => { e.RigidbodyForEvent.Target = body; e.RigidbodyForEvent.AddForceToDirection = Vector3.up; e.RigidbodyForEvent.Force = 100;
                 e.RigidbodyForEvent.LockXPosition = e.RigidbodyForEvent.LockZPosition = true; }),
-            Trigger(Src.Keyboard, Act.Animation, e => { e.etEvent_catAnimation__TriggeredObject = true; e.etEvent_catAnimation_TargetObjectWithAnim = anim; }),
+            Trigger(Src.Keyboard, Act.Animation, e => e.etEvent_catAnimation_TargetObjectWithAnim = anim),   // no sender: the assigned one plays
             Trigger(Src.Keyboard, Act.OpenWeb),
             Trigger(Src.Keyboard, Act.SaveLoad, e => { e.etEvent_catSaveLoad_Behaviour = h; e.etEvent_catSaveLoad_BehaviourVariable = "n"; }),
             Trigger(Src.Keyboard, Act.SaveLoad, e => { e.etEvent_catSaveLoad_Save = false; e.etEvent_catSaveLoad_Behaviour = h; e.etEvent_catSaveLoad_BehaviourVariable = "f"; }),
+            Trigger(Src.Keyboard, Act.SaveLoad, e => { e.etEvent_catSaveLoad_Save = false; e.etEvent_catSaveLoad_Behaviour = h; e.etEvent_catSaveLoad_BehaviourVariable = "n";
+                e.etEvent_catSaveLoad_KeyName = "NeverSaved"; }),
             Trigger(Src.Keyboard, Act.UnityEvent, e => e.etEvent_catUnityEvent_Event.AddListener(() => invoked = true)),
             Trigger(Src.Keyboard, Act.Custom, e => { e.etEvent_catCustom_TargetBehaviour = h; e.etEvent_catCustom_PropertyName = "s"; e.etEvent_catCustom_PropertyValue = "yz"; }),
             Trigger(Src.Keyboard, Act.Debug),
@@ -77,8 +85,11 @@ public class EventTriggerTests : GameTest
         Assert.Equal(RigidbodyConstraints.FreezePositionX | RigidbodyConstraints.FreezePositionZ, body.constraints);
         Assert.Single(anim.Played);
         Assert.Equal(new Vector3(1, 2, 3), eased.position);
+        Assert.Equal(new Vector3(4, 5, 6), snapped.transform.position);
+        Assert.Single(Host.Roots(), g => g.name == "Sprout");
         Assert.Equal(new[] { "https://google.com" }, Host.OpenedUrls);
         Assert.Equal(7f, h.f); // saved from n, loaded into f
+        Assert.Equal(7, h.n);  // nothing saved under NeverSaved: n keeps its value
         Assert.True(invoked);
         Assert.Equal("xyz", h.s);
         Assert.Single(Host.Log, "Hello World!");
@@ -158,7 +169,13 @@ public class EventTriggerTests : GameTest
         var floor = Trigger(Src.Collision, Act.Color, e => e.etEvent_catCOLOR__TriggeredObject = true, 60);
         floor.etAllowAllEntities = true;
         var hit = ball("Untagged", 60);
+        // A zone with no prefab copies what came in, under its own name.
+        var copier = Trigger(Src.Trigger, Act.Instantiate, e => { e.etEvent_catInstantiate_TriggeredObject = true; e.etEvent_catInstantiate_LocationToInstantiate = new GameObject("Spot").transform; }, 70);
+        copier.GetComponent<BoxCollider>().isTrigger = true;
+        copier.etAllowAllEntities = true;
+        ball("Untagged", 70).name = "Seed";
         Run("wait 1.5");
+        Assert.Equal(2, Host.Roots().Count(g => g.name == "Seed"));
         Assert.True(player == null && other != null); // only the tagged one is taken
         Assert.True(Color.red == hit.GetComponent<MeshRenderer>().material.color);
         Assert.False(floor.gameObject.activeSelf);

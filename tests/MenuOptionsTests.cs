@@ -59,15 +59,18 @@ public class MenuOptionsTests : GameTest
         Assert.Equal("800x600 1024x768 1280x768 1280x1024 1680x1050 1920x1080 2048x1080 4096x2160",
             string.Join(" ", Find<Dropdown>("Canvas/Options/ResolutionDropdown").options.Select(o => o.text)));
         Run("set Canvas/Options/ResolutionDropdown 1280x1024", "set Canvas/Options/QualityDropdown Low", "set Canvas/Options/MasterVolumeSlider 0.5",
-            "set Canvas/Options/MusicVolumeSlider 0.3", "set Canvas/Options/SubtitlesToggle off", "click Canvas/Options/Keys/Key(Clone)/Value");
+            "set Canvas/Options/MusicVolumeSlider 0", "set Canvas/Options/SubtitlesToggle off", "click Canvas/Options/Keys/Key(Clone)/Value");
         Assert.True(Find("Canvas/Options/PressAKey").activeSelf);
+        Run("press up");   // types nothing: still waiting
+        Assert.True(Find("Canvas/Options/PressAKey").activeSelf);
+        Assert.Equal("w", Text("Canvas/Options/Keys/Key(Clone)/Value/Forward"));
         Run("press =", "click Canvas/Options/Apply", "click Canvas/Options/Close", "press escape");
         Assert.False(Find("Canvas/Options/PressAKey").activeSelf);
         Assert.Equal("=", Text("Canvas/Options/Keys/Key(Clone)/Value/Forward"));
         Assert.Equal(1280, Screen.width);
         Assert.Equal(1, QualitySettings.GetQualityLevel());
         Assert.Equal(0.5f, AudioListener.volume);
-        Assert.Equal(0.3f, Manager.EssOptions.Options.Sounds.OPT_MusicSource[0].volume);
+        Assert.Equal(0, Manager.EssOptions.Options.Sounds.OPT_MusicSource[0].volume);
         Assert.False(Find("Canvas/SubtitleLine").activeSelf);
         var z = Find("Player").transform.position.z;
         Run("hold =", "wait 1", "release =");
@@ -77,7 +80,8 @@ public class MenuOptionsTests : GameTest
         Assert.Equal(1, QualitySettings.GetQualityLevel());
         Assert.Equal((1280, 1024), (Screen.width, Screen.height));
         Run("click Canvas/MENU/Main/Options");
-        Assert.Equal(0.3f, Find<Slider>("Canvas/Options/MusicVolumeSlider").value);
+        Assert.Equal(0, Find<Slider>("Canvas/Options/MusicVolumeSlider").value);
+        Assert.Equal(0, Manager.EssOptions.MAX_MusicVolume);   // muted music stays muted
         Assert.False(Find<Toggle>("Canvas/Options/SubtitlesToggle").isOn);
         Assert.Equal("=", Text("Canvas/Options/Keys/Key(Clone)/Value/Forward"));
         Run("click Canvas/Options/Revert");
@@ -147,16 +151,16 @@ public class MenuOptionsTests : GameTest
     }
 
     [Fact]
-    public void LanguagePassesUnknownKeyAbortsSecondPassAndSubtitleDurations()
+    public void LanguagePassesSkipAnUnknownKeyAndSubtitleDurations()
     {
         StartMenu();
         var tutorial = Manager.TutorialInfo_Manager.UI_TutorialTexts_Translated;
-        Lang.LanguageFiles = new[] { new TextAsset("// t\nScenario=One;\nNoSuchText=x;\nExplore=Two;\n" + Break + "Warning_WorldExists=Taken;\n") };
+        Lang.LanguageFiles = new[] { new TextAsset("// t\nScenario=One;\nNoSuchText=x;\nExplore=Two;\n" + Break + "Warning_WorldExists=Used;\n") };
         Lang.LANG_LoadLanguage(0);
         Assert.Equal("One", Text("Canvas/MENU/Main/Campaign/Scenario"));
-        Assert.Equal("Explore", Text("Canvas/MENU/Main/Explore/Explore"));
+        Assert.Equal("Two", Text("Canvas/MENU/Main/Explore/Explore"));   // the load goes on past the unknown key
         Assert.Contains("Error: Error while translating. Full: NoSuchText;x;", Host.Log);
-        Assert.Equal("A world with this name already exists", LanguageManager.Warning_WorldExists);
+        Assert.Equal("Used", LanguageManager.Warning_WorldExists);
         Assert.Empty(tutorial);
         Assert.Empty(Manager.ScenarioStorySubtitles);
 

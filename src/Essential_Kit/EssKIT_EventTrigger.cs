@@ -531,7 +531,7 @@ namespace Essential_Kit
 						{
 							GameObject _etInstantiatedObj = null;
 
-							if (etEventSector.etEvent_catInstantiate_TriggeredObject == true)
+							if (etEventSector.etEvent_catInstantiate_TriggeredObject == true && sender != null)
 							{
 								_etInstantiatedObj = Instantiate(sender, etEventSector.etEvent_catInstantiate_LocationToInstantiate.position, etEventSector.etEvent_catInstantiate_LocationToInstantiate.rotation);
 							}
@@ -540,10 +540,9 @@ namespace Essential_Kit
 								_etInstantiatedObj = Instantiate(etEventSector.etEvent_catInstantiate_SourceToInstantiate, etEventSector.etEvent_catInstantiate_LocationToInstantiate.position, etEventSector.etEvent_catInstantiate_LocationToInstantiate.rotation);
 							}
 
-							// Copies take the prefab's name to drop Unity's "(Clone)" suffix. This
-							// reads the source prefab even when the triggered object is the one
-							// copied.
-							_etInstantiatedObj.name = etEventSector.etEvent_catInstantiate_SourceToInstantiate.name; //Remove (Clone) From Instantiated Name
+							// Copies drop Unity's "(Clone)" suffix, whether the source prefab or the
+							// triggered object was copied.
+							_etInstantiatedObj.name = _etInstantiatedObj.name.Replace("(Clone)", string.Empty); //Remove (Clone) From Instantiated Name
 
 							if (etEventSector.etEvent_catInstantiate_DestroyInInterval == true)
 							{
@@ -575,7 +574,7 @@ namespace Essential_Kit
 				{
 					GameObject _etInstantiatedObj = null;
 
-					if (etEventSector.etEvent_catInstantiate_TriggeredObject == true)
+					if (etEventSector.etEvent_catInstantiate_TriggeredObject == true && sender != null)
 					{
 						_etInstantiatedObj = Instantiate(sender, etEventSector.etEvent_catInstantiate_LocationToInstantiate.position, etEventSector.etEvent_catInstantiate_LocationToInstantiate.rotation);
 					}
@@ -584,7 +583,7 @@ namespace Essential_Kit
 						_etInstantiatedObj = Instantiate(etEventSector.etEvent_catInstantiate_SourceToInstantiate, etEventSector.etEvent_catInstantiate_LocationToInstantiate.position, etEventSector.etEvent_catInstantiate_LocationToInstantiate.rotation);
 					}
 
-					_etInstantiatedObj.name = etEventSector.etEvent_catInstantiate_SourceToInstantiate.name; //Remove (Clone) From Instantiated Name
+					_etInstantiatedObj.name = _etInstantiatedObj.name.Replace("(Clone)", string.Empty); //Remove (Clone) From Instantiated Name
 
 					if (etEventSector.etEvent_catInstantiate_DestroyInInterval == true)
 					{
@@ -694,8 +693,9 @@ namespace Essential_Kit
 			else if (etEventSector.etEventActionCategory == etEventSectorInternal.etEventActionCategoryInternal.Transform) //Transform Object
 			{
 				// Interpolation takes priority. The target choice is then made inside the
-				// coroutine.
-				if (etEventSector.etEvent_catTransform_EnableLinearInterpolation == true)
+				// coroutine. When this object will be disabled or destroyed right after the
+				// action, the coroutine would stop with it, so the end state is set at once below.
+				if (etEventSector.etEvent_catTransform_EnableLinearInterpolation == true && etDisableEventTriggerAfterAction == false && etDestroyEventTriggerAfterAction == false)
 				{
 					StartCoroutine(TransformManager_Interpolation(sender));
 				}
@@ -720,7 +720,7 @@ namespace Essential_Kit
 			}
 			else if (etEventSector.etEventActionCategory == etEventSectorInternal.etEventActionCategoryInternal.Animation) //Run Animation
 			{
-				if (etEventSector.etEvent_catAnimation__TriggeredObject == true && etEventSector.etEvent_catAnimation_TargetObjectWithAnim != null)
+				if (etEventSector.etEvent_catAnimation__TriggeredObject == false && etEventSector.etEvent_catAnimation_TargetObjectWithAnim != null)
 				{
 					if (etEventSector.etEvent_catAnimation_SpecificAnimation == true && etEventSector.etEvent_catAnimation_AnimationToPlay != null)
 					{
@@ -815,18 +815,18 @@ namespace Essential_Kit
 					// according to the field's current type.
 					PlayerPrefs.SetString(etEventSector.etEvent_catSaveLoad_KeyName, etEventSector.etEvent_catSaveLoad_Behaviour.GetType().GetField(etEventSector.etEvent_catSaveLoad_BehaviourVariable).GetValue(etEventSector.etEvent_catSaveLoad_Behaviour).ToString());
 				}
-				else
+				else if (PlayerPrefs.HasKey(etEventSector.etEvent_catSaveLoad_KeyName))
 				{
-					// The branch is picked by the runtime type of the field's current value.
-					// Fields of other types are left unchanged, and a null value throws here.
+					// Nothing is loaded before the key was saved. The branch is picked by the
+					// runtime type of the field's current value. Fields of other types are left
+					// unchanged, and a null value throws here.
 					if (etEventSector.etEvent_catSaveLoad_Behaviour.GetType().GetField(etEventSector.etEvent_catSaveLoad_BehaviourVariable).GetValue(etEventSector.etEvent_catSaveLoad_Behaviour).GetType() == typeof(string))
 					{
 						etEventSector.etEvent_catSaveLoad_Behaviour.GetType().GetField(etEventSector.etEvent_catSaveLoad_BehaviourVariable).SetValue(etEventSector.etEvent_catSaveLoad_Behaviour, PlayerPrefs.GetString(etEventSector.etEvent_catSaveLoad_KeyName));
 					}
 					else if (etEventSector.etEvent_catSaveLoad_Behaviour.GetType().GetField(etEventSector.etEvent_catSaveLoad_BehaviourVariable).GetValue(etEventSector.etEvent_catSaveLoad_Behaviour).GetType() == typeof(int))
 					{
-						// int.Parse throws when the key is missing (empty string) or holds
-						// non-integer text.
+						// int.Parse throws when the key holds non-integer text.
 						etEventSector.etEvent_catSaveLoad_Behaviour.GetType().GetField(etEventSector.etEvent_catSaveLoad_BehaviourVariable).SetValue(etEventSector.etEvent_catSaveLoad_Behaviour, int.Parse(PlayerPrefs.GetString(etEventSector.etEvent_catSaveLoad_KeyName)));
 					}
 					else if (etEventSector.etEvent_catSaveLoad_Behaviour.GetType().GetField(etEventSector.etEvent_catSaveLoad_BehaviourVariable).GetValue(etEventSector.etEvent_catSaveLoad_Behaviour).GetType() == typeof(float))
@@ -1028,7 +1028,7 @@ namespace Essential_Kit
 					newClone = Instantiate(etEventSector.etEvent_catInstantiate_SourceToInstantiate, etEventSector.etEvent_catInstantiate_LocationToInstantiate.position, etEventSector.etEvent_catInstantiate_LocationToInstantiate.rotation);
 				}
 
-				newClone.name = etEventSector.etEvent_catInstantiate_SourceToInstantiate.name; //Remove (Clone) From Instantiated Name
+				newClone.name = newClone.name.Replace("(Clone)", string.Empty); //Remove (Clone) From Instantiated Name
 
 				if (etEventSector.etEvent_catInstantiate_DestroyInInterval == true)
 				{

@@ -78,8 +78,9 @@ namespace Essential_Kit
 
         public void Start()
         {
-            // Zero is treated as unset and replaced by full volume.
-            if(MAX_MusicVolume == 0)
+            // Zero is treated as unset and replaced by full volume, unless the music slider is at zero
+            // too.
+            if(MAX_MusicVolume == 0 && Options.Sounds.OPT_MusicVolume.value != 0)
             {
                 MAX_MusicVolume = 1;
             }
@@ -224,10 +225,10 @@ namespace Essential_Kit
                         case " ":
                             TargetButton.GetComponentInChildren<Text>().text = "space";
                             break;
-                        // An empty inputString falls back to "a".
+                        // A key that types nothing (an arrow or function key) binds nothing; the
+                        // popup keeps waiting.
                         case "":
-                            TargetButton.GetComponentInChildren<Text>().text = "a";
-                            break;
+                            return;
                         default:
                             TargetButton.GetComponentInChildren<Text>().text = Input.inputString;
                             break;
