@@ -26,23 +26,23 @@ public class MeteorLogic : MonoBehaviour
     {
         if (!hitted) //discovering collision with the terrain sculpting collider
         {
-            Ray ht = new Ray(transform.position, Vector3.down);
-            RaycastHit th;
-            th = new RaycastHit();
+            Ray ray = new Ray(transform.position, Vector3.down);
+            RaycastHit hitInfo;
+            hitInfo = new RaycastHit();
             // The cast only looks this far below the meteor, while it falls 10 units per second.
             // Too short a distance at a low frame rate lets the meteor pass through the terrain
             // before a hit is found.
-            float siz = 0.3f; //<--change that carefully
+            float castDistance = 0.3f; //<--change that carefully
             if (imBigOne)
             {
-                siz = 5f;
+                castDistance = 5f;
             }
-            if (Physics.SphereCast(ht, 1f, out th, siz))
+            if (Physics.SphereCast(ray, 1f, out hitInfo, castDistance))
             {
-                if ((bool)th.collider)
+                if (hitInfo.collider)
                 {
-                    hitpoint = th.point;
-                    hitObject = th.transform.gameObject;
+                    hitpoint = hitInfo.point;
+                    hitObject = hitInfo.transform.gameObject;
                     hitted = true;
                 }
             }
@@ -64,7 +64,7 @@ public class MeteorLogic : MonoBehaviour
             // and the root object of every GenericObject within the sphere cast is deleted.
             if (!proceed)
             {
-                if ((bool)hitObject && (bool)hitObject.transform.root.GetComponent<GenericObject>())
+                if (hitObject && hitObject.transform.root.GetComponent<GenericObject>())
                 {
                     hitObject.transform.root.GetComponent<GenericObject>().GG_Delete();
                 }
@@ -76,13 +76,13 @@ public class MeteorLogic : MonoBehaviour
                 transform.GetChild(0).GetComponent<Renderer>().enabled = false;
                 GetComponent<AudioSource>().enabled = false;
 
-                Ray maspall = new Ray(transform.position, transform.up);
-                RaycastHit[] fall = Physics.SphereCastAll(maspall, transform.localScale.magnitude * 2);
-                foreach (RaycastHit a in fall)
+                Ray impactRay = new Ray(transform.position, transform.up);
+                RaycastHit[] hits = Physics.SphereCastAll(impactRay, transform.localScale.magnitude * 2);
+                foreach (RaycastHit a in hits)
                 {
-                    if ((bool)a.collider)
+                    if (a.collider)
                     {
-                        if ((bool)a.collider.transform.root.GetComponent<GenericObject>())
+                        if (a.collider.transform.root.GetComponent<GenericObject>())
                         {
                             a.collider.transform.root.GetComponent<GenericObject>().GG_Delete();
                         }
@@ -90,7 +90,7 @@ public class MeteorLogic : MonoBehaviour
                 }
                 proceed = true;
 
-                if ((bool)hitObject && (bool)hitObject.GetComponent<MDM_SculptingPro>())
+                if (hitObject && hitObject.GetComponent<MDM_SculptingPro>())
                 {
                     hitObject.GetComponent<MDM_SculptingPro>().SS_CallRefreshMeshColliderCorout();
                 }
@@ -99,8 +99,8 @@ public class MeteorLogic : MonoBehaviour
                 // visibility and coverage to zero.
                 if (imBigOne)
                 {
-                    GenericObject[] alobj = (GenericObject[])FindObjectsOfType(typeof(GenericObject));
-                    foreach (GenericObject genobj in alobj)
+                    GenericObject[] allObjects = (GenericObject[])FindObjectsOfType(typeof(GenericObject));
+                    foreach (GenericObject genobj in allObjects)
                     {
                         genobj.GG_Delete();
                     }
@@ -112,7 +112,7 @@ public class MeteorLogic : MonoBehaviour
             }
             //decreasing the terrain AFTER the impact
             timertodestroy += Time.deltaTime;
-            if ((bool)hitObject && (bool)hitObject.GetComponent<MDM_SculptingPro>())
+            if (hitObject && hitObject.GetComponent<MDM_SculptingPro>())
             {
                 hitObject.GetComponent<MDM_SculptingPro>().SS_Funct_DoSculpting(hitpoint,
                       Vector3.down, transform.localScale.magnitude * 40f, 10, MDM_SculptingPro.SS_State_Internal.Lower);
