@@ -61,7 +61,7 @@ public class InfoManager : MonoBehaviour
     {
         GameManager gm = GetComponent<GameManager>();
 
-        int A = 0;
+        int textIndex = 0;
 
         if (gm.VR_Mode)
         {
@@ -75,14 +75,14 @@ public class InfoManager : MonoBehaviour
 
                     if (!gm.VR_Mode)
                     {
-                        UI_TutorialObjects[ID].UI_TutorialObjects.transform.Find(UI_TutorialObjects[ID].UITextsToFind[A]).GetComponent<Text>().text = normalTranslate_TargetValueChanged;
+                        UI_TutorialObjects[ID].UI_TutorialObjects.transform.Find(UI_TutorialObjects[ID].UITextsToFind[textIndex]).GetComponent<Text>().text = normalTranslate_TargetValueChanged;
                     }
                     else
                     {
-                        UI_TutorialObjects[ID].UI_TutorialObjectsVR.transform.Find(UI_TutorialObjects[ID].UITextsToFind[A]).GetComponent<Text>().text = normalTranslate_TargetValueChanged;
+                        UI_TutorialObjects[ID].UI_TutorialObjectsVR.transform.Find(UI_TutorialObjects[ID].UITextsToFind[textIndex]).GetComponent<Text>().text = normalTranslate_TargetValueChanged;
                     }
 
-                    A++;
+                    textIndex++;
                 }
             }
             else
@@ -93,14 +93,14 @@ public class InfoManager : MonoBehaviour
 
                     if (!gm.VR_Mode)
                     {
-                        UI_TutorialObjects[ID].UI_TutorialObjects.transform.Find(UI_TutorialObjects[ID].UITextsToFind[A]).GetComponent<Text>().text = normalTranslate_TargetValueChanged;
+                        UI_TutorialObjects[ID].UI_TutorialObjects.transform.Find(UI_TutorialObjects[ID].UITextsToFind[textIndex]).GetComponent<Text>().text = normalTranslate_TargetValueChanged;
                     }
                     else
                     {
-                        UI_TutorialObjects[ID].UI_TutorialObjectsVR.transform.Find(UI_TutorialObjects[ID].UITextsToFind[A]).GetComponent<Text>().text = normalTranslate_TargetValueChanged;
+                        UI_TutorialObjects[ID].UI_TutorialObjectsVR.transform.Find(UI_TutorialObjects[ID].UITextsToFind[textIndex]).GetComponent<Text>().text = normalTranslate_TargetValueChanged;
                     }
 
-                    A++;
+                    textIndex++;
                 }
             }
         }
@@ -113,10 +113,10 @@ public class InfoManager : MonoBehaviour
 
                 if (!gm.VR_Mode)
                 {
-                    UI_TutorialObjects[ID].UI_TutorialObjects.transform.Find(UI_TutorialObjects[ID].UITextsToFind[A]).GetComponent<Text>().text = normalTranslate_TargetValueChanged;
+                    UI_TutorialObjects[ID].UI_TutorialObjects.transform.Find(UI_TutorialObjects[ID].UITextsToFind[textIndex]).GetComponent<Text>().text = normalTranslate_TargetValueChanged;
                 }
 
-                A++;
+                textIndex++;
             }
         }
     }
