@@ -8,7 +8,7 @@ public class CampaignTests : GameTest
 
     void NewGame() { StartMenu(); Run("click Canvas/MENU/Main/Campaign", "click Canvas/MENU/Scenario/NewGame", "wait 3"); }
 
-    /// <summary>V+F1 (job 16) completes the current level.</summary>
+    /// <summary>V+F1 completes the current level.</summary>
     void Skip(int levels)
     {
         Run("hold v");
