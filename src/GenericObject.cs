@@ -441,7 +441,7 @@ public class GenericObject : MonoBehaviour
                         // while fewer than 10 human-made structures exist.
                         if (gg_IsEvolving && builtStructures <= 2)
                         {
-                            int num = 0;
+                            int byHumanCount = 0;
                             List<GenericObject> structures_ListedDestroy = new List<GenericObject>();
 
                             foreach (GameObject Structure in GameObject.FindGameObjectsWithTag("ByHuman"))
@@ -452,7 +452,7 @@ public class GenericObject : MonoBehaviour
                                 {
                                     structures_ListedDestroy.Add(Structure.GetComponent<GenericObject>());
                                 }
-                                num++;
+                                byHumanCount++;
                             }
 
                             if (structures_ListedDestroy.Count > 0)
@@ -465,7 +465,7 @@ public class GenericObject : MonoBehaviour
                                 gg_MoveSpeed = 1.5f;
                             }
 
-                            if (num < 10)
+                            if (byHumanCount < 10)
                             {
                                 letsBuiltSomething = true;
                             }
