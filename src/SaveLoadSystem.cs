@@ -259,11 +259,11 @@ public class SaveLoadSystem : MonoBehaviour {
 		// Read only to get an array of width*height entries.
 		Color[] p = resized.GetPixels (0);
 
-		float incX = (1.0f / (float)source.width) * ((float)source.width / (float)width);
-		float incY = (1.0f / (float)source.height) * ((float)source.height / (float)height);
+		float incX = (1.0f / source.width) * ((float)source.width / width);
+		float incY = (1.0f / source.height) * ((float)source.height / height);
 
 		for (int i = 0; i < p.Length; i++) {
-			p [i] = source.GetPixelBilinear (incX * ((float)i % width), incY * ((float)Mathf.Floor (i / width)));
+			p [i] = source.GetPixelBilinear (incX * ((float)i % width), incY * (Mathf.Floor (i / width)));
 		}
 
 		resized.SetPixels (p, 0);
@@ -486,7 +486,6 @@ public class SaveLoadSystem : MonoBehaviour {
 		entry = entry.Replace (")",string.Empty);
 
 
-		Vector3 destination;
 		
 
 		string[] strings = entry.Split(',');
@@ -507,8 +506,7 @@ public class SaveLoadSystem : MonoBehaviour {
 		if(!float.TryParse(strings[2], out z))
 			Debug.Log("Wrong '"+strings[2]+"'");
 
-		destination = new Vector3(x, y, z);
-		return destination;
+		return new Vector3(x, y, z);
 	}
 		
 	// Scenario
