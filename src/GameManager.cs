@@ -496,15 +496,15 @@ public class GameManager : MonoBehaviour {
         Config.WaterLevel = ss_WaterObjects[0].transform.position.y;
         Config.WaterDensity = ss_WaterObjects[0].GetComponentInChildren<Renderer>().material.GetColor("_BaseColor").a;
         Config.WaterColor = ss_WaterObjects[0].GetComponentInChildren<Renderer>().material.GetColor("_BaseColor");
-        int ent = 0;
+        int waterIndex = 0;
         foreach (GameObject W in ss_WaterObjects) {
             if (W.activeInHierarchy) {
                 break;
             }
-            ent++;
+            waterIndex++;
         }
         // Index of the first active water object. If none is active, this equals the array length.
-        Config.WaterType = ent;
+        Config.WaterType = waterIndex;
         Config.SunIntensity = Effects_Manager.ss_Sun.intensity;
         Config.SunColor = Effects_Manager.ss_Sun.color;
 
@@ -532,14 +532,14 @@ public class GameManager : MonoBehaviour {
         Config.FluidEnabled = ss_WaterFluids_Enabled;
         Config.FluidSpeed = ss_WaterFluids.transform.parent.GetComponent<ParticleSystem>().main.startSpeedMultiplier;
         Config.FluidSize = ss_WaterFluids.m_pointScale;
-        Color ClrX;
+        Color fluidColor;
         if (!VR_Mode) {
-             ClrX = ss_Camera_TargetCameraMain.GetComponent<SSFPro_ComposeFluid>().m_color;
+             fluidColor = ss_Camera_TargetCameraMain.GetComponent<SSFPro_ComposeFluid>().m_color;
         }
         else {
-             ClrX = ss_MainPlayerTarget.GetComponent<SSFPro_ComposeFluid>().m_color;
+             fluidColor = ss_MainPlayerTarget.GetComponent<SSFPro_ComposeFluid>().m_color;
         }
-        Config.FluidColor = ClrX;
+        Config.FluidColor = fluidColor;
         Config.FluidPosition = ss_WaterFluids.transform.parent.position;
         Config.FluidRotation = ss_WaterFluids.transform.parent.rotation.eulerAngles;
         // Save
@@ -618,11 +618,11 @@ public class GameManager : MonoBehaviour {
     public void KEYBOARD_TakeCharacter() {
         if (!selectedKEYBOARD_Inputfield)
             return;
-        string ch = selectedKEYBOARD_Inputfield.text;
+        string text = selectedKEYBOARD_Inputfield.text;
         // Backspace on an empty field leaves it empty.
-        if (ch.Length > 0)
-            ch = ch.Substring(0, ch.Length - 1);
-        selectedKEYBOARD_Inputfield.text = ch;
+        if (text.Length > 0)
+            text = text.Substring(0, text.Length - 1);
+        selectedKEYBOARD_Inputfield.text = text;
         MENU_BUTTON_PLAYSOUND(4);
     }
     public void KEYBOARD_OK() {
@@ -812,20 +812,20 @@ public class GameManager : MonoBehaviour {
                 ss_TargetTerrain.SS_BrushProjection.transform.Find("Sphere").gameObject.SetActive(true);
             }
             if (Input.GetKey(KeyCode.U)) {
-                var r = ss_TargetTerrain.GetComponent<Renderer>().material.GetColor("_ColorMin");
-                var bb = ss_TargetTerrain.GetComponent<Renderer>().material.GetColor("_ColorMax");
-                r.r += Time.deltaTime;
-                bb.b += Time.deltaTime;
-                ss_TargetTerrain.GetComponent<Renderer>().material.SetColor("_ColorMin", r);
-                ss_TargetTerrain.GetComponent<Renderer>().material.SetColor("_ColorMax", bb);
+                var colorMin = ss_TargetTerrain.GetComponent<Renderer>().material.GetColor("_ColorMin");
+                var colorMax = ss_TargetTerrain.GetComponent<Renderer>().material.GetColor("_ColorMax");
+                colorMin.r += Time.deltaTime;
+                colorMax.b += Time.deltaTime;
+                ss_TargetTerrain.GetComponent<Renderer>().material.SetColor("_ColorMin", colorMin);
+                ss_TargetTerrain.GetComponent<Renderer>().material.SetColor("_ColorMax", colorMax);
             }
             if (Input.GetKey(KeyCode.Y)) {
-                var r = ss_TargetTerrain.GetComponent<Renderer>().material.GetColor("_ColorMin");
-                var bb = ss_TargetTerrain.GetComponent<Renderer>().material.GetColor("_ColorMax");
-                r.r -= Time.deltaTime;
-                bb.b -= Time.deltaTime;
-                ss_TargetTerrain.GetComponent<Renderer>().material.SetColor("_ColorMin", r);
-                ss_TargetTerrain.GetComponent<Renderer>().material.SetColor("_ColorMax", bb);
+                var colorMin = ss_TargetTerrain.GetComponent<Renderer>().material.GetColor("_ColorMin");
+                var colorMax = ss_TargetTerrain.GetComponent<Renderer>().material.GetColor("_ColorMax");
+                colorMin.r -= Time.deltaTime;
+                colorMax.b -= Time.deltaTime;
+                ss_TargetTerrain.GetComponent<Renderer>().material.SetColor("_ColorMin", colorMin);
+                ss_TargetTerrain.GetComponent<Renderer>().material.SetColor("_ColorMax", colorMax);
             }
         }
         if (ENVIRO_GetControl("GameMenu", ss_ControlMode_internal.Down)) {
@@ -946,8 +946,8 @@ public class GameManager : MonoBehaviour {
     }
     private float WaterDensity = 0.5f;
     private void ENVIRO_RefreshWaterLogic() {
-        float wVal = 0;
-        Effects_Manager.ss_AudioGroup.audioMixer.GetFloat("LowPass", out wVal);
+        float lowPass = 0;
+        Effects_Manager.ss_AudioGroup.audioMixer.GetFloat("LowPass", out lowPass);
 
         Dist = Vector3.Distance(ss_MainPlayerTarget.transform.position, ss_WaterSounds.transform.position);
 
@@ -957,7 +957,7 @@ public class GameManager : MonoBehaviour {
             Dist < GameFogSizePerGround[SelectedTypeIndex] - 5f) {
             // The current mixer value is compared first, so the cutoff and blur are switched only
             // on a change and not every frame. 1200 Hz is the muffled underwater sound.
-            if (wVal != 1200) {
+            if (lowPass != 1200) {
                 Effects_Manager.ss_AudioGroup.audioMixer.SetFloat("LowPass", 1200);
                 if (!VR_Mode) {
                     ss_Camera_TargetCameraMain.GetComponent<Blur>().enabled = true;
@@ -969,7 +969,7 @@ public class GameManager : MonoBehaviour {
         }
         else {
             // 22000 Hz lets the sound through unfiltered.
-            if (wVal != 22000) {
+            if (lowPass != 22000) {
                 Effects_Manager.ss_AudioGroup.audioMixer.SetFloat("LowPass", 22000);
                 if (!VR_Mode) {
                     ss_Camera_TargetCameraMain.GetComponent<Blur>().enabled = false;
@@ -1046,23 +1046,23 @@ public class GameManager : MonoBehaviour {
                     }
                 }
                 else {
-                    var device = OVRInput.Get(OVRInput.Axis2D.PrimaryThumbstick, OVRInput.Controller.LTouch);
+                    var thumbstick = OVRInput.Get(OVRInput.Axis2D.PrimaryThumbstick, OVRInput.Controller.LTouch);
                     {
                         // Radius
-                        if (device.x < -.7f) {
+                        if (thumbstick.x < -.7f) {
                             UI_Manager.UI_Radius_VR.value -= 30 * Time.deltaTime;
                             GAME_GUIEffect("Radius");
                         }
-                        else if (device.x > .7f) {
+                        else if (thumbstick.x > .7f) {
                             UI_Manager.UI_Radius_VR.value += 30 * Time.deltaTime;
                             GAME_GUIEffect("Radius");
                         }
                         // Strength
-                        if (device.y < -.7f) {
+                        if (thumbstick.y < -.7f) {
                             UI_Manager.UI_Strength_VR.value -= 7 * Time.deltaTime;
                             GAME_GUIEffect("Strength");
                         }
-                        else if (device.y > .7f) {
+                        else if (thumbstick.y > .7f) {
                             UI_Manager.UI_Strength_VR.value += 7 * Time.deltaTime;
                             GAME_GUIEffect("Strength");
                         }
@@ -1131,8 +1131,7 @@ public class GameManager : MonoBehaviour {
                         }
                     }
                     else {
-                        var device = OVRInput.Get(OVRInput.Axis2D.PrimaryThumbstick, OVRInput.Controller.RTouch);
-                        Vector2 touchpad = device;
+                        Vector2 touchpad = OVRInput.Get(OVRInput.Axis2D.PrimaryThumbstick, OVRInput.Controller.RTouch);
                         // Resize
                         if (touchpad.y < -.8f) {
                             UI_Manager.UI_ObjResize_VR.value -= 5 * Time.deltaTime;
@@ -1161,16 +1160,16 @@ public class GameManager : MonoBehaviour {
         bool result = false;
         // Defaults to "space" for functions without their own key. The default case uses the
         // function name itself as a key name.
-        string predefinedResultX = "space";
+        string keyName = "space";
         switch (Function) {
             case "BrushSize":
-                predefinedResultX = "left ctrl";
+                keyName = "left ctrl";
                 break;
             case "BrushStrength":
-                predefinedResultX = "left shift";
+                keyName = "left shift";
                 break;
             case "ObjectEditorSelection":
-                predefinedResultX = "mouse 0";
+                keyName = "mouse 0";
                 // VR controls return here directly. The keyboard lookup below is reached on PC, or
                 // for functions without a VR binding.
                 if (VR_Mode) {
@@ -1200,7 +1199,7 @@ public class GameManager : MonoBehaviour {
                 }
                 break;
             case "ObjectEditorCopy":
-                predefinedResultX = "left shift";
+                keyName = "left shift";
                 if (VR_Mode) {
                     if (!Vive_Oculus) {
                         var device = SteamVR_Controller.Input((int)VRConfig.Right_Controller_VIVE.GetComponent<SteamVR_TrackedObject>().index);
@@ -1228,10 +1227,10 @@ public class GameManager : MonoBehaviour {
                 }
                 break;
             case "ObjectEditorDelete":
-                predefinedResultX = "delete";
+                keyName = "delete";
                 break;
             case "ObjectEditorDeselection":
-                predefinedResultX = "mouse 1";
+                keyName = "mouse 1";
                 if (VR_Mode) {
                     if (!Vive_Oculus) {
                         var device = SteamVR_Controller.Input((int)VRConfig.Right_Controller_VIVE.GetComponent<SteamVR_TrackedObject>().index);
@@ -1260,10 +1259,10 @@ public class GameManager : MonoBehaviour {
                 }
                 break;
             case "ObjectResize":
-                predefinedResultX = "left ctrl";
+                keyName = "left ctrl";
                 break;
             case "GameMenu":
-                predefinedResultX = "escape";
+                keyName = "escape";
                 if (VR_Mode) {
                     if (!Vive_Oculus) {
                         var device = SteamVR_Controller.Input((int)VRConfig.Left_Controller_VIVE.GetComponent<SteamVR_TrackedObject>().index);
@@ -1317,18 +1316,18 @@ public class GameManager : MonoBehaviour {
                 }
                 break;
             default:
-                predefinedResultX = Function;
+                keyName = Function;
                 break;
         }
 
         if (cMode == ss_ControlMode_internal.Down) {
-            result = Input.GetKeyDown(predefinedResultX);
+            result = Input.GetKeyDown(keyName);
         }
         else if (cMode == ss_ControlMode_internal.Hold) {
-            result = Input.GetKey(predefinedResultX);
+            result = Input.GetKey(keyName);
         }
         else {
-            result = Input.GetKeyUp(predefinedResultX);
+            result = Input.GetKeyUp(keyName);
         }
         return result;
     }
@@ -1357,39 +1356,39 @@ public class GameManager : MonoBehaviour {
             DebugAlt(LanguageManager.Warning_WorldExists);
             return;
         }
-        int AR = MENU_GetWorldSize(UI_Manager.WorldType, UI_Manager.WorldSize);
+        int groundIndex = MENU_GetWorldSize(UI_Manager.WorldType, UI_Manager.WorldSize);
         GameObject G = null;
         if (UI_Manager.WorldType == "Spatial") {
-            G = Instantiate(Grounds_SPACIAL[AR], Vector3.zero, Quaternion.identity);
+            G = Instantiate(Grounds_SPACIAL[groundIndex], Vector3.zero, Quaternion.identity);
         }
         else {
-            G = Instantiate(Grounds_PLANAR[AR], Vector3.zero, Quaternion.identity);
+            G = Instantiate(Grounds_PLANAR[groundIndex], Vector3.zero, Quaternion.identity);
         }
         // Ground prefabs wrap the real terrain in a parent. The child is detached and kept, and
         // the wrapper is destroyed.
-        var gX = G.transform.GetChild(0).gameObject;
-        gX.transform.parent = null;
+        var child = G.transform.GetChild(0).gameObject;
+        child.transform.parent = null;
         Destroy(G);
-        G = gX;
-        Color ClgG = Color.green;
-        Color ClgS = Color.cyan;
+        G = child;
+        Color groundColor = Color.green;
+        Color skyColor = Color.cyan;
         if (VR_Mode) {
-            ClgG = UI_Manager.GroundColor_VR.Result;
-            ClgS = UI_Manager.SkyColor_VR.Result;
+            groundColor = UI_Manager.GroundColor_VR.Result;
+            skyColor = UI_Manager.SkyColor_VR.Result;
         }
         else {
-            ClgG = UI_Manager.GroundColor.Result;
-            ClgS = UI_Manager.SkyColor.Result;
+            groundColor = UI_Manager.GroundColor.Result;
+            skyColor = UI_Manager.SkyColor.Result;
         }
-        SelectedTypeIndex = AR;
+        SelectedTypeIndex = groundIndex;
 
         // The brush must be assigned before MENU_SetUpColorsByColors, which colours the brush
         // particle.
         G.GetComponent<MDM_SculptingPro>().SS_BrushProjection = ss_BrushObject;
         G.GetComponent<MDM_SculptingPro>().BrushParticle = G.GetComponent<MDM_SculptingPro>().SS_BrushProjection.transform.GetComponentInChildren<ParticleSystem>();
 
-        MENU_SetUpColorsByColors(ClgG, ClgS, G, 0);
-        MENU_SetUpLandByIndex(AR);
+        MENU_SetUpColorsByColors(groundColor, skyColor, G, 0);
+        MENU_SetUpLandByIndex(groundIndex);
         ss_TargetTerrain = G.GetComponent<MDM_SculptingPro>();
         StartCoroutine(FadeDelay(2f, "StartGame"));
     }
@@ -1495,27 +1494,27 @@ public class GameManager : MonoBehaviour {
         }
         UI_Manager.WorldType = "Spatial";
         UI_Manager.WorldSize = "100x100";
-        int AR = MENU_GetWorldSize(UI_Manager.WorldType, UI_Manager.WorldSize);
+        int groundIndex = MENU_GetWorldSize(UI_Manager.WorldType, UI_Manager.WorldSize);
         GameObject G = null;
         if (UI_Manager.WorldType == "Spatial") {
-            G = Instantiate(Grounds_SPACIAL[AR], Vector3.zero, Quaternion.identity);
+            G = Instantiate(Grounds_SPACIAL[groundIndex], Vector3.zero, Quaternion.identity);
         }
         else {
-            G = Instantiate(Grounds_PLANAR[AR], Vector3.zero, Quaternion.identity);
+            G = Instantiate(Grounds_PLANAR[groundIndex], Vector3.zero, Quaternion.identity);
         }
-        var gX = G.transform.GetChild(0).gameObject;
-        gX.transform.parent = null;
+        var child = G.transform.GetChild(0).gameObject;
+        child.transform.parent = null;
         Destroy(G);
-        G = gX;
-        Color ClgG = Scenario.GColor;
-        Color ClgS = Scenario.SColor;
+        G = child;
+        Color groundColor = Scenario.GColor;
+        Color skyColor = Scenario.SColor;
 
         BGStartingColor = Scenario.BackColor;
-        SelectedTypeIndex = AR;
+        SelectedTypeIndex = groundIndex;
         G.GetComponent<MDM_SculptingPro>().SS_BrushProjection = ss_BrushObject;
         G.GetComponent<MDM_SculptingPro>().BrushParticle = G.GetComponent<MDM_SculptingPro>().SS_BrushProjection.transform.GetComponentInChildren<ParticleSystem>();
-        MENU_SetUpColorsByColors(ClgG, ClgS, G, 0);
-        MENU_SetUpLandByIndex(AR);
+        MENU_SetUpColorsByColors(groundColor, skyColor, G, 0);
+        MENU_SetUpLandByIndex(groundIndex);
         Effects_Manager.ss_EFFECT_GameVolumeFog.FogMainColor = Color.cyan;
         Effects_Manager.ss_EFFECT_GameVolumeFog.Coverage = 0;
         Effects_Manager.ss_EFFECT_GameVolumeFog.NoiseIntensity = 0;
@@ -2133,10 +2132,7 @@ public class GameManager : MonoBehaviour {
                 continue;
             }
 
-            Transform AdvancedUI_Parent = null;
-            AdvancedUI_Parent = UI_Manager.WorkShop_ItemContent.transform;
-
-            GameObject newItem = Instantiate(UI_Manager.WorkShop_Item, AdvancedUI_Parent.transform);
+            GameObject newItem = Instantiate(UI_Manager.WorkShop_Item, UI_Manager.WorkShop_ItemContent.transform);
             newItem.transform.Find("Name").GetComponent<Text>().text = dirname;
             newItem.name = dirname;
             Texture2D tex = new Texture2D(1024, 768);
@@ -2298,11 +2294,11 @@ public class GameManager : MonoBehaviour {
                             onGround = true;
                         }
                         else {
-                            Vector3 Ess = Input.mousePosition;
-                            Ess.z = SelectedObj_LastZDistance;
+                            Vector3 point = Input.mousePosition;
+                            point.z = SelectedObj_LastZDistance;
                             if (!VR_Mode) {
-                                Ess = ss_Camera_TargetCameraMain.ScreenToWorldPoint(Ess);
-                                Selected_GameObject.transform.position = Ess;
+                                point = ss_Camera_TargetCameraMain.ScreenToWorldPoint(point);
+                                Selected_GameObject.transform.position = point;
                             }
                             else {
                                 if (!Vive_Oculus)
@@ -2315,11 +2311,11 @@ public class GameManager : MonoBehaviour {
                     }
                     else {
                         if (moving) {
-                            Vector3 Ess = Input.mousePosition;
-                            Ess.z = SelectedObj_LastZDistance;
+                            Vector3 point = Input.mousePosition;
+                            point.z = SelectedObj_LastZDistance;
                             if (!VR_Mode) {
-                                Ess = ss_Camera_TargetCameraMain.ScreenToWorldPoint(Ess);
-                                Selected_GameObject.transform.position = Ess;
+                                point = ss_Camera_TargetCameraMain.ScreenToWorldPoint(point);
+                                Selected_GameObject.transform.position = point;
                             }
                             else {
                                 if (!Vive_Oculus)
