@@ -304,7 +304,7 @@ namespace Essential_Kit
 				{
 					// A successful cast always has a collider, so only the true branch can run
 					// here.
-					if ((bool)_hitInfo.collider == true)
+					if (_hitInfo.collider == true)
 					{
 						if (etRaycastEvent_EntryStorage == false) //Prepare To perform OnRayCastExit Functionality
 						{
