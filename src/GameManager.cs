@@ -860,7 +860,7 @@ public class GameManager : MonoBehaviour {
             ss_Camera_TargetCameraMain.GetComponent<EssKIT_Camera>().EnableRotation = false;
         }
         ss_Camera_TargetMoveElement.transform.rotation = Quaternion.Euler(0, ss_Camera_TargetCameraMain.transform.rotation.eulerAngles.y, 0);
-        // The camera eases toward the movement target at 5 x deltaTime per frame. Line 830 copies
+        // The camera eases toward the movement target at 5 x deltaTime per frame. The line above copies
         // only the camera's yaw.
         ss_Camera_TargetCameraMain.transform.position = Vector3.Lerp(ss_Camera_TargetCameraMain.transform.position, ss_Camera_TargetMoveElement.transform.position, 5 * Time.deltaTime);
         ENVIRO_CheckFluidBlend();
